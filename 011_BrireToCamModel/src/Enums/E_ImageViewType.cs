@@ -1,0 +1,18 @@
+namespace BrireToCamModel.Enums
+{
+    /// <summary>
+    /// 图像模式
+    /// </summary>
+    public enum E_ImageViewType
+    {
+        /// <summary>
+        /// 默认
+        /// </summary>
+        Default,
+
+        /// <summary>
+        /// 点校正
+        /// </summary>
+        PointCorrection
+    }
+}

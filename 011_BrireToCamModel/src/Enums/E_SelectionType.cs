@@ -1,0 +1,11 @@
+namespace BrireToCamModel.Enums
+{
+    public enum E_SelectionType
+    {
+        /// <summary>
+        /// The member names themselves serve as the labels the interface shows.
+        /// </summary>
+        点 = 0,
+        矩形 = 1
+    }
+}

@@ -1,0 +1,9 @@
+namespace Hyperspectral.SpectralPreproc
+{
+    /// <summary>
+    /// Empty class with no members.
+    /// </summary>
+    class BaselineCorrectionHelper
+    {
+    }
+}
