@@ -3,7 +3,7 @@ using System.Text;
 using System.Collections.Generic;
 using System.IO.MemoryMappedFiles;
 using System.Linq;
-using Hyperspectral.ReflCharFile.LensCorrectionProtocol;
+using static Hyperspectral.ReflCharFile.LensCorrectionProtocol;
 using Hyperspectral.SpectralFile;
 
 namespace Hyperspectral.LensCorrectionFile

@@ -75,7 +75,7 @@ namespace Hyperspectral.PCA
                 // The output bands are components, not wavelengths, so wavelength and threshold
                 // metadata are cleared.
                 hdr.WaveLength = null;
-                hdr.DataType = DataType.Float;
+                hdr.DataType = 4; // ENVI float32
                 hdr.DefaultThresholds = null;
                 spe.SaveWithHandlePixel(spePath, hdr, (x, y, data) =>
                 {

@@ -118,7 +118,7 @@ namespace Hyperspectral.SpectralFile
         /// <summary>
         /// 波段单位
         /// </summary>
-        public Hyperspectral.EnumWavelengthUnits WavelengthUnits { get; set; } = EnumWavelengthUnits.Nanometers;
+        public Hyperspectral.SpectralFile.EnumWavelengthUnits WavelengthUnits { get; set; } = EnumWavelengthUnits.Nanometers;
 
         /// <summary>
         /// 默认波段

@@ -61,6 +61,7 @@ namespace Hyperspectral.SpectralFile
             Hdr = hdr;
             // Creates or truncates the file to hdr.Size bytes, so the mapping is writable for the
             // whole cube from the start.
+            File.Delete(SpePath);
             Raw = MemoryMappedFile.CreateFromFile(SpePath, FileMode.Create, null, hdr.Size, MemoryMappedFileAccess.ReadWrite);
             // Releases the mapping when the process exits, in case the caller never disposes this
             // object.
@@ -1221,8 +1222,8 @@ namespace Hyperspectral.SpectralFile
             string hdrFilename = $"{filename}.hdr";
             string speFilename = $"{filename}.spe";
 
-            // The empty file is created first and then sized to hdr.Size by the mapping.
-            File.Create(speFilename).Close();
+            // Any old file is removed first; the mapping creates it at hdr.Size.
+            File.Delete(speFilename);
             int finish = 0;
             // Named maps are used on Windows, and a null name on Linux where named maps of files
             // are not supported.
@@ -1361,7 +1362,7 @@ namespace Hyperspectral.SpectralFile
                 filename = filename.Substring(0, filename.Length - 4);
             string hdrFilename = $"{filename}.hdr";
             string speFilename = $"{filename}.spe";
-            File.Create(speFilename).Close();
+            File.Delete(speFilename);
             var nRaw = MemoryMappedFile.CreateFromFile(speFilename, FileMode.Create, "tmp", hdr.Size);
             int finish = 0;
             ParallelOptions option = new ParallelOptions();
@@ -1448,7 +1449,7 @@ namespace Hyperspectral.SpectralFile
             string hdrFilename = $"{filename}.hdr";
             string speFilename = $"{filename}.spe";
 
-            File.Create(speFilename).Close();
+            File.Delete(speFilename);
             var nRaw = MemoryMappedFile.CreateFromFile(speFilename, FileMode.Create, "tmp", hdr.Size);
             int finish = 0;
             // Parallelism is capped at three workers for this save.

@@ -36,7 +36,7 @@ namespace Hyperspectral.SpectralProc
         /// <param name="factor"></param>
         /// <param name="threshold"></param>
         /// <returns></returns>
-        public abstract byte[] ToBGR(byte[] lineData, int samples, int bands, int dataType, (int rr, int gg, int bb) channel, (float min, float max, float factor) threshold, Func<float[], int, byte[]> handleRGB = null);
+        public abstract byte[] ToBGR(byte[] lineData, int samples, int bands, int dataType, (int R, int G, int B) channel, (float R, float G, float B) threshold, Func<float[], int, byte[]> handleRGB = null);
         /// <summary>
         /// 线
         /// </summary>

@@ -1,5 +1,4 @@
 using System.Drawing;
-using static Hyperspectral.SpectralProc.BIL.Common;
 
 namespace Hyperspectral.SpectralProc
 {
@@ -17,7 +16,7 @@ namespace Hyperspectral.SpectralProc
         /// <param name="channels"></param>
         /// <param name="thresholds"></param>
         /// <returns></returns>
-        public abstract byte[] ToBGR(SpectralFile.SPE spe, Point point, (int rr, int gg, int bb) channels, (float min, float max, float factor) thresholds);
+        public abstract byte[] ToBGR(SpectralFile.SPE spe, Point point, (int r, int g, int b) channels, (float r, float g, float b) thresholds);
         /// <summary>
         /// 获取光谱特征曲线
         /// </summary>

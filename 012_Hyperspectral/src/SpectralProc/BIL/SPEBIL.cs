@@ -789,6 +789,7 @@ namespace Hyperspectral.SpectralProc.BIL
             var destHdrFilename = $"{filename}.hdr";
             var destFilename = $"{filename}.spe";
 
+            File.Delete(destFilename);
             var destRaw = MemoryMappedFile.CreateFromFile(destFilename, FileMode.Create, "tmp", hdr.Size);
             var processedLines = 0;
             var POption = new ParallelOptions {MaxDegreeOfParallelism = Environment.ProcessorCount};

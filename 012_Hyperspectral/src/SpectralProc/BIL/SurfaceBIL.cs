@@ -105,7 +105,7 @@ namespace Hyperspectral.SpectralProc.BIL
                         index = 0;
                         progress?.Invoke(iterition, iterations, progressValue, false);
                     }
-                }, binningX: 1, binningY: 1, supportBands: supportBands, cts: cts, cancel: () =>
+                }, stepX: 1, stepY: 1, supportBands: supportBands, cts: cts, cancel: () =>
                 {
                     cancel?.Invoke();
                     isCancel = true;
@@ -346,7 +346,7 @@ namespace Hyperspectral.SpectralProc.BIL
                 var v2 = Tools.Numbers.ToByte(values[1] / threshold.Item2);
                 var v3 = Tools.Numbers.ToByte(values[2] / threshold.Item3);
                 grayBytes[(_x - x) + (_y - y) * width] = (byte)((v1 + v2 + v3) / 3);
-            }, binningX: 1, binningY: 1, supportBands: channels, cts: null, cancel: null);
+            }, stepX: 1, stepY: 1, supportBands: channels, cts: null, cancel: null);
             var vs = new System.Collections.Generic.List<(Point point, byte gray)>();
             for (var i = 0; i < width; i++)
             {
@@ -452,7 +452,7 @@ namespace Hyperspectral.SpectralProc.BIL
                     // The producer stage reports up to 90 percent; the last step is reserved for
                     // computing the covariance.
                     onProgress?.Invoke(progress * 0.9f);
-                }, binningX: 1, binningY: 1, supportBands: supportBands, cts: cts, cancel: cancel);
+                }, stepX: 1, stepY: 1, supportBands: supportBands, cts: cts, cancel: cancel);
 
             // 停止消费者线程并最终计算
             threadRunning = false;

@@ -1,0 +1,91 @@
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using Hyperspectral.SpectralFile;
+using Xunit;
+
+namespace Tests.Hyperspectral
+{
+    public class CubeTests
+    {
+        [Theory]
+        [InlineData(4, 1f)]
+        [InlineData(12, 1000f)]
+        [InlineData(1, 100f)]
+        public void WrittenCubeReadsBackThroughSpe(int dataType, float scale)
+        {
+            var path = Cube.Dir() + "cube";
+            Cube.Write(path, Cube.Hdr(dataType), (l, s, b) => 0, scale);
+            Cube.Write(path, Cube.Hdr(dataType), scale: scale); // a path that already exists is written again
+            using (var spe = new SPE(path + ".hdr"))
+            {
+                Assert.Equal(new[] { 4, 4, 3, dataType }, new[] { spe.Lines, spe.Samples, spe.Bands, spe.DataType });
+                Assert.Equal(new float[] { 550, 680, 800 }, spe.Hdr.WaveLength);
+                for (int l = 0; l < 4; l++)
+                    for (int s = 0; s < 4; s++)
+                        for (int b = 0; b < 3; b++)
+                            Assert.Equal(Cube.V(l, s, b) * scale, spe[l, s][b], dataType == 4 ? 0.00001f : 0.5f);
+            }
+        }
+
+        [Fact]
+        public void TransformBilToBipAndBack()
+        {
+            var hdr = Cube.Hdr(4, 2, 3, new float[] { 500, 600, 700, 800, 900 });
+            using (var spe = new SPE(Cube.Write(Cube.Dir() + "c", hdr)))
+            using (var bip = spe.Transform(EnumInterleave.bip))
+            using (var bil = bip.Transform(EnumInterleave.bil))
+            {
+                Assert.Equal(EnumInterleave.bip, bip.Hdr.Interleave);
+                Assert.Equal(Cube.V(2, 1, 4), System.BitConverter.ToSingle(bip.GetLineData(2), (1 * 5 + 4) * 4));
+                for (int l = 0; l < 3; l++)
+                {
+                    Assert.Equal(spe.GetLineData(l), bil.GetLineData(l));
+                    for (int s = 0; s < 2; s++) Assert.Equal(spe[l, s], bip[l, s]);
+                }
+            }
+        }
+
+        [Fact]
+        public void SaveWithHandlePixelAndFrame()
+        {
+            var dir = Cube.Dir();
+            using (var spe = new SPE(Cube.Write(dir + "c", Cube.Hdr(4))))
+            {
+                var outHdr = Cube.Hdr(12, wl: new float[] { 1 });
+                for (int i = 0; i < 2; i++) // second save overwrites
+                    spe.SaveWithHandlePixel(dir + "px", outHdr, (x, y, s) => new[] { (s[2] - s[0]) * 1000 });
+                using (var px = new SPE(dir + "px"))
+                    Assert.All(Enumerable.Range(0, 16), i => Assert.Equal(200, px[i / 4, i % 4][0], 1f));
+
+                var frameHdr = Cube.Hdr(4, 2, 2, new float[] { 800 });
+                spe.SaveWithHandleFrame(dir + "fr.spe", frameHdr, (x, data) => data, new Rectangle(1, 1, 2, 2), new[] { 2 });
+                using (var fr = new SPE(dir + "fr.hdr"))
+                    for (int l = 0; l < 2; l++)
+                        for (int s = 0; s < 2; s++)
+                            Assert.Equal(Cube.V(l + 1, s + 1, 2), fr[l, s][0], 5);
+            }
+        }
+
+        [Fact]
+        public void IrradianceFileAndCalibration()
+        {
+            var path = Cube.Write(Cube.Dir() + "c", Cube.Hdr(4));
+            var irr = new Irradiance();
+            irr.Items.Add(new Irradiance.IrradianceItem { LineIndex = 3, IrradianceValue = 2f, ExposureTime = 5 });
+            irr.Items.Add(new Irradiance.IrradianceItem { LineIndex = 0, IrradianceValue = 1f, ExposureTime = 5 });
+            Irradiance.Save(path + ".e", irr);
+            var back = Irradiance.FromFile(path + ".e");
+            Assert.Equal(new[] { 0, 3 }, back.Items.Select(i => i.LineIndex));
+            Assert.Equal(2f, back.Items[1].IrradianceValue);
+            using (var spe = new SPE(path + ".e"))
+            {
+                spe.IrradianceCalibration();
+                Assert.True(spe.Hdr.IrradianceCalibration);
+                // factor first/irradiance, linear in the line between two items: 1, 5/6, 4/6, 1/2
+                var f = new[] { 1f, 5 / 6f, 4 / 6f, 0.5f };
+                for (int l = 0; l < 4; l++) Assert.Equal(Cube.V(l, 1, 2) * f[l], spe[l, 1][2], 5);
+            }
+        }
+    }
+}
