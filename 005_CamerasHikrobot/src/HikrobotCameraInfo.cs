@@ -57,6 +57,8 @@ namespace Cameras.Hikrobot
 
         public bool EnableSensorShutter { get; set; }
 
+        public bool EnableShutter { get; set; }
+
         public bool RevereseBands { get; set; }
 
         public bool RevereseSamples { get; set; }

@@ -141,7 +141,7 @@ namespace Cameras.Toupcam
                     throw new Exception(ResultErrorMessage(EnumResultErrorCode.CameraIsNotConnect));
                 }
 
-                if (!camera.SetRGBType(this.globalPixelFormat))
+                if (!camera.SetRGBType(this.globalPixelFormat, null, null))
                 {
                     throw new Exception(ResultErrorMessage(EnumResultErrorCode.CameraIsNotConnect));
                 }

@@ -86,6 +86,11 @@ namespace Cameras.Toupcam
             get;
             set;
         }
+        public bool EnableShutter
+        {
+            get;
+            set;
+        }
         public bool IsNeutral
         {
             get;

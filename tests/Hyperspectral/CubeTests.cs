@@ -1,11 +1,15 @@
+using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using Hyperspectral.Index;
 using Hyperspectral.SpectralFile;
 using Xunit;
 
 namespace Tests.Hyperspectral
 {
+    // One collection: the saves map their output under the fixed name "tmp", so they must not run at the same time.
+    [Collection("Hyperspectral")]
     public class CubeTests
     {
         [Theory]
@@ -26,6 +30,37 @@ namespace Tests.Hyperspectral
                         for (int b = 0; b < 3; b++)
                             Assert.Equal(Cube.V(l, s, b) * scale, spe[l, s][b], dataType == 4 ? 0.00001f : 0.5f);
             }
+        }
+
+        [Fact]
+        public void HeaderWithListOverSeveralLinesReads()
+        {
+            var path = Cube.Dir() + "envi";
+            File.WriteAllText(path + ".hdr", "ENVI\r\ndescription = {\r\n  written by ENVI}\r\nsamples = 2\r\nlines = 1\r\nbands = 3\r\n" +
+                "data type = 4\r\ninterleave = bil\r\nwavelength = {\r\n 550.0, 680.0,\r\n 800.0}\r\n");
+            File.WriteAllBytes(path + ".spe", new byte[24]);
+            using (var spe = new SPE(path))
+                Assert.Equal(new float[] { 550, 680, 800 }, spe.Hdr.WaveLength);
+        }
+
+        /// <summary>The README example: read a cube, compute an index.</summary>
+        [Fact]
+        public void ReadmeExample()
+        {
+            var path = Cube.Write(Cube.Dir() + "cube", Cube.Hdr(4), (l, s, b) => new[] { 0.3f, 0.1f, 0.5f }[b]) + ".hdr";
+            float value;
+            // README begin
+            using (var spe = new SPE(path))                      // cube.hdr + cube.spe
+            {
+                var ndvi = new NormalizedDifferenceVegetationIndex();
+                var p = ndvi.GetIndexParams();                   // NIR 800 nm, RED 680 nm
+                var wl = spe.Hdr.WaveLength;
+                int Band(float nm) => Array.IndexOf(wl, wl.OrderBy(w => Math.Abs(w - nm)).First());
+                float[] spectrum = spe[0, 0];                    // line 0, sample 0: all bands
+                value = ndvi.Calculate(spectrum[Band(p[0].Value)], spectrum[Band(p[1].Value)]);
+            }
+            // README end
+            Assert.Equal(0.667f, value, 3);
         }
 
         [Fact]

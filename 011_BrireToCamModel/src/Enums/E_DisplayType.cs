@@ -23,6 +23,10 @@ namespace BrireToCamModel.Enums
         /// CIEL***转换出来的RGB
         /// </summary>
         [Description("CIEL RGB")]
-        CIEL_RGB
+        CIEL_RGB,
+
+        PseudoColor = Custom,
+        RGB = CIEL_RGB,
+        Extract = CIEL_RGB
     }
 }

@@ -33,6 +33,21 @@ namespace BrireToCamModel.Enums
         /// <summary>
         /// 自动曝光采集
         /// </summary>
-        AutoExposure
+        AutoExposure,
+
+        // The UI (001) and DataHandler (010) name the same grabs differently.
+        Grab = Default,
+        Expore = Default,
+        White = PointWhiteCollection,
+        LineWhiteGrab = LineWhiteCollection,
+        WhiteGrab = SurfaceWhiteCollection,
+        LensAdjust = SurfaceWhiteCollection,
+        BlackGrab = BlackCollection,
+        Black = BlackCollection,
+        Calibration = AutoExposure,
+        AutoBlack = 6,
+        Hardware = 7,
+        单次灰阶 = 8,
+        单次光谱 = 9
     }
 }

@@ -13,6 +13,14 @@ namespace BrireToCamModel.Enums
         /// <summary>
         /// 点校正
         /// </summary>
-        PointCorrection
+        PointCorrection,
+
+        /// <summary>
+        /// 预览
+        /// </summary>
+        View,
+
+        Camera = Default,
+        Calibration = PointCorrection
     }
 }

@@ -18,7 +18,13 @@ namespace BrireToCamModel.Enums
         /// <summary>
         /// 更换服务所选择的相机
         /// </summary>
-        ChangeCamera = 2
+        ChangeCamera = 2,
+
+        Added = AddService,
+        Connected = AddService,
+        Remove = RemoveService,
+        DisConnected = RemoveService,
+        Exist = ChangeCamera
     }
 
 }

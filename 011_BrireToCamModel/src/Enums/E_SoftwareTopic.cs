@@ -12,5 +12,10 @@ namespace BrireToCamModel.Enums
         暗黑,
 
         经典蓝,
+
+        Default = 默认,
+        SevenClassic = 经典Windows7,
+        DevExpressDark = 暗黑,
+        VisualStudio2013Blue = 经典蓝
     }
 }

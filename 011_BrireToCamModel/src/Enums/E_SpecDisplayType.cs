@@ -18,5 +18,10 @@ namespace BrireToCamModel.Enums
         /// </summary>
         [Description("反射率")]
         Ref,
+
+        原始信号 = Ori,
+        SPID = Ori,
+        反射率 = Ref,
+        Band = Ref
     }
 }

@@ -23,6 +23,13 @@ namespace BrireToCamModel.Enums
         /// 面校正
         /// </summary>
         [Description("面校正")]
-        Surface
+        Surface,
+
+        点校正 = Point,
+        经验 = Point,
+        Pixel = Point,
+        单点校正 = Line,
+        面校正 = Surface,
+        面阵定标 = Surface
     }
 }

@@ -12,6 +12,7 @@ namespace BrireToCamModel.Enums
         最大最小归一化 = 1,
         均值归一化 = 2,
         矢量归一化 = 3,
-        标准化 = 4
+        标准化 = 4,
+        NoScale = 不处理
     }
 }

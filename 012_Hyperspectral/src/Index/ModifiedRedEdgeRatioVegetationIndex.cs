@@ -23,10 +23,10 @@ namespace Hyperspectral.Index
         /// </summary>
         public float Calculate(float r445, float r705, float r750)
         {
-            // Only the 705nm and 445nm bands appear in the denominator. If both are zero the
-            // result is Infinity or NaN. Example: r445 0.05, r705 0.2, r750 0.5 gives 0.45 / 0.25
-            // = 1.8.
-            return (r750 - r445) / (r705 + r445);
+            // Only the 705nm and 445nm bands appear in the denominator. If they are equal the
+            // result is Infinity or NaN. Example: r445 0.05, r705 0.2, r750 0.5 gives 0.45 / 0.15
+            // = 3.
+            return (r750 - r445) / (r705 - r445);
         }
 
         public override string DescriptionEN()

@@ -25,8 +25,8 @@ namespace Hyperspectral.Index
         {
             // The radicand is (2nir+1)² - 8(nir-red). When it goes negative, Math.Sqrt returns
             // NaN. The final /2 is integer-literal division of a double, so it stays double.
-            // Example: nir 0.5, red 0.1 gives (3 - sqrt(0.8)) / 2 ≈ 1.053.
-            return (float)((2f * (nir + 1f) - Math.Sqrt(Math.Pow(2f * nir + 1f, 2) - 8f * (nir - red))) / 2);
+            // Example: nir 0.5, red 0.1 gives (2 - sqrt(0.8)) / 2 ≈ 0.553.
+            return (float)((2f * nir + 1f - Math.Sqrt(Math.Pow(2f * nir + 1f, 2) - 8f * (nir - red))) / 2);
         }
 
         public override string DescriptionEN()

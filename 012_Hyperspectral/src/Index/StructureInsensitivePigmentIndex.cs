@@ -41,10 +41,10 @@ namespace Hyperspectral.Index
 
         public float Calculate(float r445, float r680, float r800)
         {
-            // The numerator subtracts the 445 nm band, while the denominator adds the 680 nm band,
-            // so three bands are used in one normalized form. r445 = 0.05, r680 = 0.06, r800 =
-            // 0.45 gives 0.40 / 0.51 ≈ 0.78. A zero denominator yields NaN or infinity.
-            return (r800 - r445) / (r800 + r680);
+            // The numerator subtracts the 445 nm band and the denominator the 680 nm band.
+            // r445 = 0.05, r680 = 0.06, r800 = 0.45 gives 0.40 / 0.39 ≈ 1.03. A zero denominator
+            // yields NaN or infinity.
+            return (r800 - r445) / (r800 - r680);
         }
 
         public override string DescriptionEN()

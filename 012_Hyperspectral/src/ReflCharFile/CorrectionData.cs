@@ -216,7 +216,7 @@ namespace Hyperspectral.ReflCharFile
         /// <param name="line"></param>
         /// <param name="supportBands">支持的波段(Null为所有波段)</param>
         /// <returns></returns>
-        public unsafe float[] GetLineData(int line, int[] supportBands = null)
+        public unsafe float[] GetLineData(int line = 0, int[] supportBands = null)
         {
             //检测行越界
             if (line >= Lines)
@@ -272,7 +272,7 @@ namespace Hyperspectral.ReflCharFile
         /// <param name="sample"></param>
         /// <param name="supportBands"></param>
         /// <returns></returns>
-        public unsafe float[] GetPointData(int line, int sample, int[] supportBands = null)
+        public unsafe float[] GetPointData(int line = 0, int sample = 0, int[] supportBands = null)
         {
             //检测行越界
             if (line >= Lines || sample >= Samples)

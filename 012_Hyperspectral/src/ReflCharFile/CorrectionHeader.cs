@@ -12,14 +12,16 @@ namespace Hyperspectral.ReflCharFile
         public enum CorrectionDataType
         {
             BlackCorrection,
-            WhiteCorrection
+            WhiteCorrection,
+            RawData = BlackCorrection, Divide = WhiteCorrection
         }
 
         public enum CorrectionType
         {
             Point,
             Line,
-            Suface
+            Suface,
+            Face = Suface, PIXEL = Point
         }
 
 

@@ -340,12 +340,11 @@ namespace Hyperspectral.SpectralFile
         /// <returns>hdr实例</returns>
         public static HDR FromText(string text)
         {
-            // The variable texts is built here but never read again.
-            string texts = text.Replace("\r\n", " ").Replace("\n", " ");
+            // A brace value spread over several lines is joined into one line first.
+            text = System.Text.RegularExpressions.Regex.Replace(text, @"\{[^}]*\}", m => m.Value.Replace("\r\n", " ").Replace("\n", " "));
             HDR hdr = new HDR();
             // Splits on "\n" and then trims a trailing '\r', so both LF and CRLF files parse the
-            // same way. A brace value that is spread over several lines is not joined; only the
-            // first physical line of such a value is read.
+            // same way.
             IEnumerable<string> hdrLines = text.Split(new string[] { "\n", "\n\r" }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.TrimEnd('\r'));
             foreach (string item in hdrLines)
             {

@@ -10,7 +10,8 @@ namespace Hyperspectral.SpectralFile
         [Description("飞行拍摄")]
         FlightGrab,
         [Description("悬停拍摄")]
-        HoverGrab
+        HoverGrab,
+        Push = FlightGrab
     }
 
     /// <summary>
@@ -35,7 +36,8 @@ namespace Hyperspectral.SpectralFile
         /// </summary>
         bsq,
         bil,
-        bip
+        bip,
+        BSQ = bsq, BIL = bil, LINE = bil
     }
 
     /// <summary>
@@ -44,7 +46,8 @@ namespace Hyperspectral.SpectralFile
     public enum EnumLensAdjustMode
     {
         line,
-        surface
+        surface,
+        Custom = surface
     }
 
     public enum EnumRefAdjustMode

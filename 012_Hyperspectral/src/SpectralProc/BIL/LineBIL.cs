@@ -403,10 +403,8 @@ namespace Hyperspectral.SpectralProc.BIL
         public unsafe override byte[] BlackCalibrationFormLine(byte[] lineData, float[] blackLineData, int samples, int bands,
             int dataType)
         {
-            // The expected dark-line length is counted in 2-byte units for every type other than
-            // 1-byte. That matches the element count only for the 2-byte types, so type 4 data
-            // would not match a per-element dark line.
-            var length = dataType == 0 || dataType == 1 ? lineData.Length : lineData.Length / 2;
+            // The expected dark-line length is the element count of the line.
+            var length = dataType == 0 || dataType == 1 ? lineData.Length : lineData.Length / (dataType == 4 ? 4 : 2);
             if (blackLineData.Length != length)
                 throw new ArgumentException("lineData.Length != blackLineData.Length");
 
@@ -551,10 +549,9 @@ namespace Hyperspectral.SpectralProc.BIL
         public unsafe override byte[] ReflexCalibrationFromLine(byte[] lineData, float[] blackLineData, float[] whiteLineData,
             float[] whiteCoefficient, int samples, int bands, int dataType)
         {
-            // As for the dark line, the white-line length check counts 2-byte units for non-1-byte
-            // types. Only the white line is checked; the black line and the coefficients must
-            // match by convention.
-            var length = dataType == 0 || dataType == 1 ? lineData.Length : lineData.Length / 2;
+            // As for the dark line, the white line must hold one value per element. Only the white
+            // line is checked; the black line and the coefficients must match by convention.
+            var length = dataType == 0 || dataType == 1 ? lineData.Length : lineData.Length / (dataType == 4 ? 4 : 2);
             if ((whiteLineData.Length != length))
                 throw new ArgumentException("whiteLineData.Length != lineData.Length");
 

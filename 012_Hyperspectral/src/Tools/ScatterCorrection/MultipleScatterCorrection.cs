@@ -19,7 +19,7 @@ namespace Hyperspectral.Tools.ScatterCorrection
         /// </summary>
         public float[] Correction()
         {
-            var (k, b) = CalculateLinearRegression(this.values, this.refValue);
+            var (k, b) = CalculateLinearRegression(this.refValue, this.values);
             return this.values.Select(x => (x - b) / k).ToArray();
         }
 

@@ -1,0 +1,193 @@
+// Stand-in for DevExpress.XtraSplashScreen.SplashScreenManager: a wait form on its own UI thread.
+using System;
+using System.Drawing;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace DevExpress.XtraSplashScreen
+{
+    public enum ParentFormState { Locked, UsualMode }
+
+    /// <summary>
+    /// Shows one wait (splash) form at a time on a thread of its own, so it keeps painting while the
+    /// caller's UI thread is busy. Every member may be called from any thread. A form type given to
+    /// ShowForm must be a Form with a public parameterless constructor; if it has public
+    /// SetCaption(string) / SetDescription(string) methods, the wait-form texts are passed to them.
+    /// </summary>
+    public class SplashScreenManager
+    {
+        private static readonly object sync = new object();
+        private static SplashScreenManager current;
+
+        private readonly Form form;
+        private readonly Thread thread;
+
+        private SplashScreenManager(Func<Form> create, Rectangle? parentBounds)
+        {
+            Form made = null;
+            using (ManualResetEvent shown = new ManualResetEvent(false))
+            {
+                thread = new Thread(() =>
+                {
+                    made = create();
+                    made.StartPosition = FormStartPosition.Manual;
+                    made.ShowInTaskbar = false;
+                    made.TopMost = true;
+                    Rectangle area = parentBounds ?? Screen.PrimaryScreen.WorkingArea;
+                    made.Location = new Point(area.X + (area.Width - made.Width) / 2, area.Y + (area.Height - made.Height) / 2);
+                    made.Shown += (s, e) => shown.Set();
+                    Application.Run(made);
+                });
+                thread.IsBackground = true;
+                thread.SetApartmentState(ApartmentState.STA);
+                thread.Start();
+                shown.WaitOne();
+            }
+            form = made;
+        }
+
+        /// <summary>The manager of the form now shown, or null when none is shown.</summary>
+        public static SplashScreenManager Default
+        {
+            get { lock (sync) { return current; } }
+        }
+
+        public bool IsSplashFormVisible
+        {
+            get { lock (sync) { return current == this; } }
+        }
+
+        public static void ShowForm(Type type, bool useFadeIn, bool useFadeOut)
+        {
+            Show(() => (Form)Activator.CreateInstance(type), null);
+        }
+
+        public static void ShowForm(Form parentForm, Type type, bool useFadeIn, bool useFadeOut, bool throwExceptionIfAlreadyOpened, ParentFormState parentFormState)
+        {
+            Show(() => (Form)Activator.CreateInstance(type), BoundsOf(parentForm));
+        }
+
+        public static void ShowDefaultWaitForm(string caption, string description)
+        {
+            ShowDefault(null, caption, description);
+        }
+
+        public static void ShowDefaultWaitForm(Form parentForm, bool useFadeIn, bool useFadeOut, string caption, string description)
+        {
+            ShowDefault(BoundsOf(parentForm), caption, description);
+        }
+
+        /// <summary>Closes the shown form; does nothing when none is shown.</summary>
+        public static void CloseForm()
+        {
+            SplashScreenManager closing;
+            lock (sync)
+            {
+                closing = current;
+                current = null;
+            }
+            closing?.Close();
+        }
+
+        public void SetWaitFormCaption(string caption)
+        {
+            Send("SetCaption", caption);
+        }
+
+        public void SetWaitFormDescription(string description)
+        {
+            Send("SetDescription", description);
+        }
+
+        private static Rectangle? BoundsOf(Form parentForm)
+        {
+            return parentForm == null ? (Rectangle?)null : parentForm.Bounds;
+        }
+
+        /// <summary>With a form already shown, only its texts change; otherwise the default wait form opens.</summary>
+        private static void ShowDefault(Rectangle? parentBounds, string caption, string description)
+        {
+            SplashScreenManager shown = Default;
+            if (shown == null)
+            {
+                Show(() => new DefaultWaitForm(), parentBounds);
+                shown = Default;
+            }
+            shown?.SetWaitFormCaption(caption);
+            shown?.SetWaitFormDescription(description);
+        }
+
+        private static void Show(Func<Form> create, Rectangle? parentBounds)
+        {
+            lock (sync)
+            {
+                if (current != null)
+                {
+                    return;
+                }
+                current = new SplashScreenManager(create, parentBounds);
+            }
+        }
+
+        private void Send(string methodName, string text)
+        {
+            if (!IsSplashFormVisible)
+            {
+                return;
+            }
+            MethodInfo method = form.GetType().GetMethod(methodName, new[] { typeof(string) });
+            if (method == null)
+            {
+                return;
+            }
+            try
+            {
+                form.Invoke(new Action(() => method.Invoke(form, new object[] { text })));
+            }
+            catch (ObjectDisposedException)
+            {
+                // closed meanwhile by another thread
+            }
+            catch (InvalidOperationException)
+            {
+            }
+        }
+
+        private void Close()
+        {
+            try
+            {
+                form.Invoke(new Action(form.Close));
+            }
+            catch (ObjectDisposedException)
+            {
+            }
+            catch (InvalidOperationException)
+            {
+            }
+            thread.Join(5000);
+        }
+    }
+
+    /// <summary>The wait form shown by ShowDefaultWaitForm: a caption, a description and a running bar.</summary>
+    internal class DefaultWaitForm : Form
+    {
+        private readonly Label caption = new Label { AutoSize = false, Bounds = new Rectangle(16, 12, 268, 22), Font = new Font(SystemFonts.DefaultFont, FontStyle.Bold) };
+        private readonly Label description = new Label { AutoSize = false, Bounds = new Rectangle(16, 36, 268, 20) };
+        private readonly ProgressBar bar = new ProgressBar { Style = ProgressBarStyle.Marquee, Bounds = new Rectangle(16, 62, 268, 14) };
+
+        public DefaultWaitForm()
+        {
+            FormBorderStyle = FormBorderStyle.FixedSingle;
+            ControlBox = false;
+            Text = string.Empty;
+            ClientSize = new Size(300, 90);
+            Controls.AddRange(new Control[] { caption, description, bar });
+        }
+
+        public void SetCaption(string text) => caption.Text = text;
+
+        public void SetDescription(string text) => description.Text = text;
+    }
+}
