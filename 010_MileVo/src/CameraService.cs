@@ -230,7 +230,7 @@ namespace MileVo
                         {
                             CameraParamsSetting.LineZone = new LineZone
                             {
-                                Size = CameraParamsSetting.Samples.Value,
+                                Size = 1,
                             };
 
                         }

@@ -189,7 +189,7 @@ namespace MileVo
             }
             else
             {
-                this.saveFileName = Path.Combine(BrireToCamModel.Settings.GlobalSettings.ApplyInfo.AppFilePath, "brireto_" + CameraParams.InstrumentSN);
+                this.saveFileName = FileInfoHelper.ToLocalPath(Path.Combine(BrireToCamModel.Settings.GlobalSettings.ApplyInfo.AppFilePath, "brireto_" + CameraParams.InstrumentSN));
             }
 
             try
@@ -352,6 +352,7 @@ namespace MileVo
             if (CorrectConfig.IsLensCorrect && GrabType == E_GrabType.Expore)
             {
                 string filepath = FileInfoHelper.GetLensCorrectFileName(CorrectConfig.LensCorrectFileName);
+                if (filepath != null)
                 {
                     if (filepath.EndsWith(".briretolenstxt") || filepath.EndsWith(".txt"))
                     {
@@ -361,7 +362,7 @@ namespace MileVo
                     else if (filepath.EndsWith(".briretolens"))
                     {
                         lensCorrectionData2 = new LensCorrectionData(filepath);
-                        _lensAdjustMode = lensCorrectionData2.Header.Type;
+                        _lensAdjustMode = (EnumLensAdjustMode)lensCorrectionData2.Header.Type;
                         // Acts as an XOR. The coefficients are read reversed only when the camera
                         // direction and the lens file direction differ.
                         sampleReverse = sampleReverse != lensCorrectionData2.Header.SampleReverse;
@@ -775,6 +776,16 @@ namespace MileVo
                         }
                     }
                 }
+                else if (CamerasHelper.CurrentGrabType == E_GrabType.LineWhiteGrab)
+                {
+                    // A line white file keeps one line: every line of the grab averaged.
+                    using (var data = new CorrectionData(hdr))
+                    {
+                        data.AddLineData(0, CamerasHelper.SpectraOfSPE.GetAveragedFrameFromMultiple(Spe, 0, Spe.Lines, 1));
+                        data.CreateVerificationCode();
+                        data.Save(path);
+                    }
+                }
                 else
                 {
                     throw new Exception("未知的 GrabType");
@@ -791,6 +802,30 @@ namespace MileVo
         public void ClearProgress()
         {
             ProgressRGB = 0;
+        }
+
+        /// <summary>
+        /// 按当前显示设置重新生成已采集图像的预览（MeasuredImage），ProgressRGB 从 0 到 100 报告进度
+        /// </summary>
+        public void CalBestImage()
+        {
+            ProgressRGB = 0;
+            var spe = Spe;
+            if (spe != null)
+            {
+                this.MeasuredImage = null;
+                var pixelFormat = spe.Hdr.DataType == 0 || spe.Hdr.DataType == 1 ? EnumPixelFormat.Pixel8bit : EnumPixelFormat.Mono16;
+                for (int i = 0; i < spe.Lines; i++)
+                {
+                    var imgbytes = GrabDataToRGBData(new GrabData { Samples = spe.Samples, Bands = spe.Bands, PixelFormat = pixelFormat, Values = spe[i] });
+                    lock (olock)
+                    {
+                        _imageBytes.Add(imgbytes);
+                    }
+                    ProgressRGB = Math.Min(99, (i + 1) * 100 / spe.Lines);
+                }
+            }
+            ProgressRGB = 100;
         }
 
         public bool IsThreadRunning { get; private set; }

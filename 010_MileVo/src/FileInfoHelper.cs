@@ -174,7 +174,7 @@ namespace MileVo
         {
             // Per-instrument name, e.g. SN "A1" gives "brireto_A1.briretowhite" under the
             // calibration folder.
-            return Path.Combine(GlobalSettings.ApplyInfo.CalibrationPath, "brireto_" + instrumentSN + ".briretowhite");
+            return ToLocalPath(Path.Combine(GlobalSettings.ApplyInfo.CalibrationPath, "brireto_" + instrumentSN + ".briretowhite"));
         }
 
         /// <summary>
@@ -183,7 +183,7 @@ namespace MileVo
         /// <returns></returns>
         public static string GetBlackCorrectFileName(string instrumentSN)
         {
-            return Path.Combine(GlobalSettings.ApplyInfo.CalibrationPath, "brireto_" + instrumentSN + ".briretoblack");
+            return ToLocalPath(Path.Combine(GlobalSettings.ApplyInfo.CalibrationPath, "brireto_" + instrumentSN + ".briretoblack"));
         }
 
         /// <summary>
@@ -193,7 +193,7 @@ namespace MileVo
         /// <returns></returns>
         public static string GetReflectityFileName(string fileName)
         {
-            return Path.Combine(GlobalSettings.ApplyInfo.CalibrationPath, fileName);
+            return ToLocalPath(Path.Combine(GlobalSettings.ApplyInfo.CalibrationPath, fileName));
         }
 
         /// <summary>
@@ -208,7 +208,7 @@ namespace MileVo
             {
                 return null;
             }
-            return Path.Combine(GlobalSettings.ApplyInfo.CalibrationPath, fileName);
+            return ToLocalPath(Path.Combine(GlobalSettings.ApplyInfo.CalibrationPath, fileName));
         }
 
         /// <summary>
@@ -321,6 +321,15 @@ namespace MileVo
             {
             }
             return MultiLanguage.ToMultiLanguage("解析镜头校正文件失败，请检查");
+        }
+
+        /// <summary>
+        /// ApplyInfo writes its folders with backslashes. Memory-mapped files (SPE, CorrectionData)
+        /// are opened without MONO_IOMAP's mapping, so their paths get the native separator.
+        /// </summary>
+        internal static string ToLocalPath(string path)
+        {
+            return path?.Replace('\\', Path.DirectorySeparatorChar);
         }
 
         public static void CopyFile(string sourceFileName, string destFileName)

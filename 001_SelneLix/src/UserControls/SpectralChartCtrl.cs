@@ -280,7 +280,7 @@ namespace SelneLix.UserControls
                     //特征白板计算处理
 
                     CameraService service = CamerasHelper.CameraServiceSelected;
-                    float Coefficient = service.DataHandler.ReflexCoefficient;
+                    float[] Coefficient = service.DataHandler.ReflexCoefficient;
 
                     int IsCorrectionType = (int)CamerasHelper.CameraServiceSelected.CorrectSetting.WhiteCorrectType;
                     int samples = service.DataHandler.Spe.Samples;

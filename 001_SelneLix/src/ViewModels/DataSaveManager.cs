@@ -1,6 +1,5 @@
 using SelneLix.ViewModels;
 using MileVo;
-using MileVo.DataHandler;
 using MileVo.Utils;
 using BrireToCamModel.Enums;
 using BrireToCamModel.Settings;
