@@ -292,7 +292,9 @@ namespace SelneLix
         private void UpdateSoftware(bool isShowTip = true)
         {
             // A null version is treated as no update.
-            if (CommonEx.CheckVersionUpdate(out Versions versions) && versions != null)
+            // The silent check skips the version the user chose not to be reminded of.
+            if (CommonEx.CheckVersionUpdate(out Versions versions) && versions != null
+                && (isShowTip || !(GlobalSettings.UserInfo.KeepRemind && GlobalSettings.UserInfo.IgnoreBuild == versions.build_version)))
             {
                 using (SoftwareUpdateForm form = new SoftwareUpdateForm(versions))
                 {

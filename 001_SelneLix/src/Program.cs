@@ -28,6 +28,9 @@ namespace SelneLix
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
 
+            // 字体：主题设置窗口写入 .config 的 DefaultAppFont
+            DevExpress.XtraEditors.WindowsFormsSettings.LoadApplicationSettings();
+
             // 日志写在程序的 logs 文件夹
             LogTool.LogsPath = GlobalSettings.ApplyInfo.LogsPath;
 

@@ -40,16 +40,16 @@ namespace MileVo
         /// <summary>激光自动对焦</summary>
         public bool SetLaserAutofocus() => Send(lens => lens.Autofocus());
 
-        /// <summary>对焦向近处移动 value 步</summary>
+        /// <summary>对焦向远处移动 value 步</summary>
         public bool SetLensFocusIncrease(short value) => Send(lens => lens.MoveFocus(value));
 
-        /// <summary>对焦向远处移动 value 步</summary>
+        /// <summary>对焦向近处移动 value 步</summary>
         public bool SetLensFocusReduction(short value) => Send(lens => lens.MoveFocus(-value));
 
-        /// <summary>最近对焦</summary>
+        /// <summary>最远对焦</summary>
         public bool SetLensFocusMax() => Send(lens => lens.MoveFocusTo(LensPort.FocusMax));
 
-        /// <summary>最远对焦</summary>
+        /// <summary>最近对焦</summary>
         public bool SetLensFocusMin() => Send(lens => lens.MoveFocusTo(LensPort.FocusMin));
 
         /// <summary>开大光圈 value 步</summary>

@@ -25,6 +25,14 @@ namespace DevExpress.XtraSplashScreen
 
         private SplashScreenManager(Func<Form> create, Rectangle? parentBounds)
         {
+            // Mono posts every await continuation of a Windows Forms thread to the thread that first
+            // made a WindowsFormsSynchronizationContext. Making one here, on the caller's thread,
+            // keeps that the caller's UI thread and not this form's thread, which ends with the form.
+            // A UI thread with no context yet (Program.Main before Application.Run) gets it installed,
+            // or Mono loses the await continuations of its event handlers once the splash has run.
+            WindowsFormsSynchronizationContext context = new WindowsFormsSynchronizationContext();
+            if (SynchronizationContext.Current == null && !Thread.CurrentThread.IsThreadPoolThread)
+                SynchronizationContext.SetSynchronizationContext(context);
             Form made = null;
             using (ManualResetEvent shown = new ManualResetEvent(false))
             {

@@ -1,5 +1,5 @@
 // Stand-in for the Hikrobot camera SDK (MvCamCtrl.Net): the calls the Hikrobot driver makes,
-// answered by simulated USB3 cameras (SimHikrobotDevice).
+// answered by simulated USB3 cameras (SimHikrobotDevice; on USB 2.0 ports with SIMCAM_USB2=1).
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -31,7 +31,7 @@ namespace Cameras.Hikrobot
         {
             lock (descriptors)
             {
-                if (descriptors.TryGetValue(sim.Index, out var ptr)) return ptr;
+                // The port is read at every enumeration: USB 3.0, or USB 2.0 when SIMCAM_USB2=1.
                 var usb = new MV_USB3_DEVICE_INFO
                 {
                     idVendor = 0x2BDF,
@@ -40,7 +40,7 @@ namespace Cameras.Hikrobot
                     chVendorName = "Hikrobot",
                     chModelName = SimHikrobotDevice.Model,
                     chSerialNumber = sim.Serial,
-                    nbcdUSB = 0x320,
+                    nbcdUSB = Environment.GetEnvironmentVariable("SIMCAM_USB2") == "1" ? 0x200U : 0x320U,
                 };
                 var info = new MV_CC_DEVICE_INFO
                 {
@@ -48,9 +48,12 @@ namespace Cameras.Hikrobot
                     nTLayerType = MV_USB_DEVICE,
                     SpecialInfo = new MV_CC_DEVICE_INFO.SPECIAL_INFO { stUsb3VInfo = ToBytes(usb, 216) },
                 };
-                ptr = Marshal.AllocHGlobal(Marshal.SizeOf(info));
+                if (!descriptors.TryGetValue(sim.Index, out var ptr))
+                {
+                    ptr = Marshal.AllocHGlobal(Marshal.SizeOf(info));
+                    descriptors[sim.Index] = ptr;
+                }
                 Marshal.StructureToPtr(info, ptr, false);
-                descriptors[sim.Index] = ptr;
                 return ptr;
             }
         }

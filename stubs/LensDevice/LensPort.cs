@@ -15,7 +15,7 @@ namespace LensDevice
         public const short FocusMax = 1000;
         public const byte ApertureMin = 0;
         public const byte ApertureMax = 100;
-        /// <summary>Nearest focus distance in metres (focus at FocusMax).</summary>
+        /// <summary>Nearest focus distance in metres (focus at FocusMin; FocusMax is infinity).</summary>
         public const float NearestFocus = 0.3f;
 
         private static readonly Dictionary<string, LensPort> lenses = new Dictionary<string, LensPort>();
@@ -87,8 +87,8 @@ namespace LensDevice
             var distance = MeasureDistance();
             if (distance <= 0)
                 return false;
-            // Focus position is proportional to 1/distance: FocusMax at the nearest focus, 0 at infinity.
-            var position = (int)Math.Round(FocusMax * Math.Min(1f, NearestFocus / distance));
+            // Focus position grows as 1/distance falls: FocusMin at the nearest focus, FocusMax at infinity.
+            var position = (int)Math.Round(FocusMax * (1f - Math.Min(1f, NearestFocus / distance)));
             return MoveFocusTo((short)position);
         }
     }

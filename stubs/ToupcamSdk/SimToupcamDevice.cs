@@ -92,6 +92,7 @@ namespace Cameras.Toupcam
                 SensorSN = SerialNumber.TrimStart('T', 'P'),
                 EnableShutter = true,
                 EnableSensorShutter = true,
+                EnableMotor = true,
             };
             var coefficients = new float[StructCameraWaveLength.MaxCoefficients];
             coefficients[0] = 402.0f;

@@ -312,6 +312,8 @@ namespace SelneLix.UserControls
                         Thread.Sleep(10);
                     }
                     timerPreview.Enabled = false;
+                    // A grab shorter than one timer period would otherwise never be drawn.
+                    imageViewTool.SetImage(cameraService.DataHandler.MeasuredImage);
                 }));
             }
         }

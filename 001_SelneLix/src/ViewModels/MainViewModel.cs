@@ -501,7 +501,7 @@ namespace SelneLix.ViewModels
         }
 
         /// <summary>
-        /// 透镜最近聚焦
+        /// 透镜最远聚焦
         /// </summary>
         public void SetLensFocusMax()
         {
@@ -544,7 +544,7 @@ namespace SelneLix.ViewModels
         }
 
         /// <summary>
-        /// 透镜最远聚焦
+        /// 透镜最近聚焦
         /// </summary>
         public void SetLensFocusMin()
         {

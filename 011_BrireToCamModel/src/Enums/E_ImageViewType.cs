@@ -16,9 +16,9 @@ namespace BrireToCamModel.Enums
         PointCorrection,
 
         /// <summary>
-        /// 预览
+        /// 预览：主界面的图像，与 Default 相同
         /// </summary>
-        View,
+        View = Default,
 
         Camera = Default,
         Calibration = PointCorrection

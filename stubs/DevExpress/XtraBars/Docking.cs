@@ -186,7 +186,14 @@ namespace DevExpress.XtraBars.Docking
             child.page.Controls.Add(child);
             child.SetWinFormsDock(System.Windows.Forms.DockStyle.Fill);
             child.Padding = new Padding(0);
+            TabPage selected = tabs.SelectedTab;
             tabs.TabPages.Insert(Math.Max(0, Math.Min(index, tabs.TabPages.Count)), child.page);
+            // Mono's TabControl keeps the selected index, not the page, across an insert or a
+            // removal, and leaves the page selected before shown over the others: select it again.
+            if (selected != null)
+            {
+                tabs.SelectedTab = selected;
+            }
         }
 
         internal void SetWinFormsDock(System.Windows.Forms.DockStyle dock) => base.Dock = dock;
@@ -380,7 +387,12 @@ namespace DevExpress.XtraBars.Docking
                 DockPanel container = panel.container;
                 panel.SavedIndex = container.tabs.TabPages.IndexOf(panel.page);
                 panel.SavedParent = container;
+                TabPage selected = container.tabs.SelectedTab;
                 container.tabs.TabPages.Remove(panel.page);
+                if (selected != null && selected != panel.page)
+                {
+                    container.tabs.SelectedTab = selected;
+                }
                 UpdateRootVisible(container);
             }
             else if (roots.Contains(panel))

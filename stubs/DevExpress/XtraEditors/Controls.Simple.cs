@@ -14,6 +14,10 @@ namespace DevExpress.XtraEditors
         public XtraForm()
         {
             IconOptions = new FormIconOptions(this);
+            if (WindowsFormsSettings.DefaultFont != null)
+            {
+                Font = WindowsFormsSettings.DefaultFont;
+            }
         }
 
         public AppearanceObject Appearance { get; } = new AppearanceObject();
