@@ -972,8 +972,10 @@ namespace SelneLix
 
             Console.WriteLine("触发MainForm页面下的AllCamera_GrabStopped方法");
 
-            // If any camera has no Spe data, nothing is saved and the controls are re-enabled.
-            if (CamerasHelper.CameraServices.Exists(i => (i.DataHandler.Spe == null)))
+            // If saving has ended and any camera has no Spe data, nothing is saved and the controls
+            // are re-enabled. Spe is set only when a camera's save ends, which can take longer than
+            // the second above; the block below then waits for it.
+            if (CamerasHelper.GetAllCompleted() && CamerasHelper.CameraServices.Exists(i => (i.DataHandler.Spe == null)))
             {
                 EnableChangeControl(true);
                 return;
