@@ -149,9 +149,24 @@ namespace DevExpress.XtraSplashScreen
             {
                 return;
             }
+            OnFormThread(() => method.Invoke(form, new object[] { text }));
+        }
+
+        private void Close()
+        {
+            OnFormThread(form.Close);
+            thread.Join(5000);
+        }
+
+        /// <summary>Runs the action on the form's thread; gives up when that thread ends before it runs.</summary>
+        private void OnFormThread(Action action)
+        {
             try
             {
-                form.Invoke(new Action(() => method.Invoke(form, new object[] { text })));
+                IAsyncResult call = form.BeginInvoke(action);
+                while (!call.AsyncWaitHandle.WaitOne(50) && thread.IsAlive)
+                {
+                }
             }
             catch (ObjectDisposedException)
             {
@@ -160,21 +175,6 @@ namespace DevExpress.XtraSplashScreen
             catch (InvalidOperationException)
             {
             }
-        }
-
-        private void Close()
-        {
-            try
-            {
-                form.Invoke(new Action(form.Close));
-            }
-            catch (ObjectDisposedException)
-            {
-            }
-            catch (InvalidOperationException)
-            {
-            }
-            thread.Join(5000);
         }
     }
 

@@ -22,7 +22,7 @@ namespace Tests.ImgView
             }
         }
 
-        [Fact]
+        [UiFact]
         public void DragGivesRectangleAndClickGivesPointInImagePixels()
         {
             // A 400x200 image in a 300x100 view: scale 0.5, drawn from x = 50.

@@ -169,7 +169,7 @@ namespace Tests.SelneLix
 
         private static string Message(string text) => text.ToMultiLanguage();
 
-        [Fact(Skip = "Passes alone; in the full run Mono posts its continuations to an earlier test's ended UI thread")]
+        [UiFact]
         public void CaptureOnce_Stop_AutoExposure()
         {
             // No camera connected: capturing opens the connect dialog and captures nothing.
@@ -201,7 +201,7 @@ namespace Tests.SelneLix
             Assert.False(Field<BarItem>(form, "btnStop").Enabled);
         }
 
-        [Fact(Skip = "Passes alone; in the full run Mono posts its continuations to an earlier test's ended UI thread")]
+        [UiFact]
         public void ContinuousCapture_StopsAtTheCount_AtTheTime_OrWhenTheDiskIsFull()
         {
             ConnectCamera();
@@ -261,7 +261,7 @@ namespace Tests.SelneLix
         private static string Fixture(string name, [System.Runtime.CompilerServices.CallerFilePath] string source = "")
             => Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(source)), "MileVo", name);
 
-        [Fact(Skip = "Passes alone; in the full run Mono posts its continuations to an earlier test's ended UI thread")]
+        [UiFact]
         public void BlackAndWhiteReferences_PointAndLine()
         {
             ConnectCamera();
@@ -313,7 +313,7 @@ namespace Tests.SelneLix
             RunJob("btnWhiteLine_ItemClick");
             Assert.Equal(CorrectionHeader.CorrectionType.Line, Header(FileInfoHelper.GetWhiteCorrectFileName(sn)).Type);
         }
-        [Fact(Skip = "Passes alone; in the full run Mono posts its continuations to an earlier test's ended UI thread")]
+        [UiFact]
         public void CorrectionPanel_ImportAndDeleteFiles_CorrectionTypeAndSwitches()
         {
             var panel = Field<CorrectionCtrl>(form, "correctionCtrl1");
@@ -396,7 +396,7 @@ namespace Tests.SelneLix
             Assert.False(File.Exists(FileInfoHelper.GetLensCorrectFileName("sim.briretolenstxt")));
         }
 
-        [Fact(Skip = "Passes alone; in the full run Mono posts its continuations to an earlier test's ended UI thread")]
+        [UiFact]
         public void FileSave_RawReflectanceWhiteAndBlack_WithSmoothingAndScaling()
         {
             ConnectCamera();

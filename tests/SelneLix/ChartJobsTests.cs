@@ -160,7 +160,7 @@ namespace Tests.SelneLix
         private static double[] Xs(Series series) => series.Points.Select(p => (double)typeof(SeriesPoint)
             .GetProperty("NumericalArgument", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(p)).ToArray();
 
-        [Fact(Skip = "Passes alone; in the full run Mono posts its continuations to an earlier test's ended UI thread")]
+        [UiFact]
         public void ImageTile_PointAndRectangleSelections_AddCurvesToTheChart()
         {
             var infos = CaptureAndSelect();
@@ -185,7 +185,7 @@ namespace Tests.SelneLix
             Assert.Equal(rect.Data.Select(v => Math.Round(v, 2)), Ys(series[1]));
         }
 
-        [Fact(Skip = "Passes alone; in the full run Mono posts its continuations to an earlier test's ended UI thread")]
+        [UiFact]
         public void PreviewCamera_ShowsFramesWithSharpnessOnTheTile_UntilStopped()
         {
             // As MainForm does when a camera connects, then on the Preview button.
@@ -218,7 +218,7 @@ namespace Tests.SelneLix
             start.GetAwaiter().GetResult();
         }
 
-        [Fact(Skip = "Passes alone; in the full run Mono posts its continuations to an earlier test's ended UI thread")]
+        [UiFact]
         public void SpectralChart_BandAxis_RenameRecolour_Export_Remove_Clear()
         {
             var infos = CaptureAndSelect();
@@ -276,7 +276,7 @@ namespace Tests.SelneLix
             Assert.Equal(0, chartControl.Series.Count);
         }
 
-        [Fact(Skip = "Passes alone; in the full run Mono posts its continuations to an earlier test's ended UI thread")]
+        [UiFact]
         public void SpectralChart_Reflectance_RefusedWithoutWhiteRefFile_ThenFromTheReferences()
         {
             var display = Find<ComboBoxEdit>(chart, "cboDisplayType");

@@ -57,7 +57,7 @@ namespace Tests.SelneLix
             else if (!DriverInstallHelper.CheckDriverInstallation("CamH")) InstallCamHDriver();
         }
 
-        [Fact]
+        [UiFact]
         public void ConnectDialog_SearchConnectThenDisconnectKeepingOrDroppingData()
         {
             var main = StartMainForm();
@@ -88,7 +88,7 @@ namespace Tests.SelneLix
             Assert.Null(CamerasHelper.CameraServiceSelected);
         }
 
-        [Fact]
+        [UiFact]
         public void ConnectDialog_RefusesACameraOnUsb2()
         {
             Environment.SetEnvironmentVariable("SIMCAM_USB2", "1");
@@ -102,7 +102,7 @@ namespace Tests.SelneLix
             Assert.Empty(CamerasHelper.CameraServices);
         }
 
-        [Fact(Skip = "Passes alone; in the full run Mono posts its continuations to an earlier test's ended UI thread")]
+        [UiFact]
         public void UpdateDriver_DownloadsFromTheServer_AndTheCamHInstallerMarksTheDriverInstalled()
         {
             int port = FreePort();
@@ -129,7 +129,7 @@ namespace Tests.SelneLix
             }
         }
 
-        [Fact]
+        [UiFact]
         public void CameraCombo_ParamsAndDisplayPanels_ApplyToTheSelectedCamera()
         {
             Environment.SetEnvironmentVariable("SIMCAM_COUNT", "2");
@@ -164,7 +164,7 @@ namespace Tests.SelneLix
             Assert.NotEqual(second.DisplaySetting.ChannelR, first.DisplaySetting.ChannelR);
         }
 
-        [Fact]
+        [UiFact]
         public void SyncToAllCameras_CopiesTheSelectedCamerasSettingsToTheOtherOfItsModel()
         {
             Environment.SetEnvironmentVariable("SIMCAM_COUNT", "2");

@@ -37,7 +37,7 @@ namespace Tests.SelneLix
             }
         }
 
-        [Fact]
+        [UiFact]
         public void MainForm_StartsAsProgramDoes_AndClosesAfterConfirmation()
         {
             // Nothing listens on port 1, so the silent update check when the window is shown

@@ -115,7 +115,7 @@ namespace Tests.SelneLix
             ProcessEvents(200);
         }
 
-        [Fact]
+        [UiFact]
         public void LensPanel_DrivesTheLensOfTheCamera_PanTiltPanelShowsAndHides()
         {
             StartMainForm();
@@ -174,7 +174,7 @@ namespace Tests.SelneLix
             Assert.Single(answered);
         }
 
-        [Fact]
+        [UiFact]
         public void ViewMenu_HidesAndShowsEveryPanel_LayoutSavedOnExitAndRestoredAtStart()
         {
             StartMainForm();
@@ -212,7 +212,7 @@ namespace Tests.SelneLix
             ClickView("chkSpectralChart");
         }
 
-        [Fact]
+        [UiFact]
         public void ThemeSetting_SavesSkinAndFontSize_AndShowsThemAgain()
         {
             string topicFile = FileInfoHelper.GetSoftwareTopicConfigFileName();
@@ -243,7 +243,7 @@ namespace Tests.SelneLix
             }
         }
 
-        [Fact]
+        [UiFact]
         public void LanguageSwitch_SavesTheLanguage_AndAsksToRestart()
         {
             int language = GlobalSettings.UserInfo.Language;
@@ -270,7 +270,7 @@ namespace Tests.SelneLix
             }
         }
 
-        [Fact]
+        [UiFact]
         public void CheckForUpdates_FoundNoneAndIgnored_AndAbout()
         {
             string root = Path.Combine(Path.GetTempPath(), "menujobs_" + Guid.NewGuid().ToString("N"));

@@ -69,6 +69,8 @@ namespace Tests.WebAPI
             }
 
             Assert.Null(completedArgs.Error);
+            // With no UI thread the progress events run on the pool and may come after the end.
+            SpinWait.SpinUntil(() => lastPercent == 100, 5000);
             Assert.Equal(100, lastPercent);
             Assert.Equal(_driver, File.ReadAllBytes(localFileName));
         }
