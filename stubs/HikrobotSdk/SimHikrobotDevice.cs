@@ -27,7 +27,7 @@ namespace Cameras.Hikrobot
 
     internal sealed class SimHikrobotDevice
     {
-        public const int SensorWidth = 1024;
+        public readonly int SensorWidth = SimCamSettings.Width;
         public const int SensorHeight = 512;
         public const long MemoryBase = 0x400000;
         public const int MemorySize = 0x2000;

@@ -17,6 +17,16 @@ namespace SimCam
                 return int.TryParse(text, out var n) && n >= 0 ? n : 1;
             }
         }
+
+        /// <summary>Samples across the sensor of a camera plugged in from now on: env var SIMCAM_WIDTH, 1024 when unset.</summary>
+        public static int Width
+        {
+            get
+            {
+                var text = Environment.GetEnvironmentVariable("SIMCAM_WIDTH");
+                return int.TryParse(text, out var n) && n >= 64 ? n : 1024;
+            }
+        }
     }
 
     internal static class SimPattern

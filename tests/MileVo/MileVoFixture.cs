@@ -16,7 +16,7 @@ namespace Tests.MileVo
     /// </summary>
     public abstract class MileVoTestBase : IDisposable
     {
-        protected static readonly string[] SimSerials = { "BTH00001", "BTH00002" };
+        protected static readonly string[] SimSerials = { "BTH00001", "BTH00002", "BTH00003" };
 
         protected MileVoTestBase(int cameras = 1)
         {

@@ -139,9 +139,9 @@ namespace Tests.SelneLix
         }
 
         /// <summary>ConnectForm's connect: InitCamera, on CameraOpened InitCameraConfig, add, MainForm.CameraServiceChange.</summary>
-        private void ConnectCamera()
+        private void ConnectCamera(string serial = null)
         {
-            service = CamerasHelper.GetCameraServices().Single(i => i.CameraInfo.SensorType == FS2XSensorType.CamH);
+            service = CamerasHelper.GetCameraServices().Single(i => i.CameraInfo.SensorType == FS2XSensorType.CamH && (serial == null || i.CameraInfo.SerialNumber == serial));
             var change = (Action<E_ServiceChangeType, CameraService>)Delegate.CreateDelegate(typeof(Action<E_ServiceChangeType, CameraService>), form, "CameraServiceChange");
             service.Camera = FS2XEnumerate.InitCamera(service.CameraInfo);
             service.Camera.CameraOpened += () =>
@@ -308,10 +308,34 @@ namespace Tests.SelneLix
             Assert.Equal(CorrectionHeader.CorrectionType.Point, Header(FileInfoHelper.GetWhiteCorrectFileName(sn)).Type);
             Assert.Equal(Path.GetFileName(FileInfoHelper.GetWhiteCorrectFileName(sn)), Field<ButtonEdit>(panel, "btnWhiteCorrect").Text);
 
-            // Line (a hidden menu item). Surface (btnWhitePlane) takes a float per value of every sample
-            // as a line: about 2 GB on these sensors, which have no binning, so it is not run here.
+            // Line (a hidden menu item).
             RunJob("btnWhiteLine_ItemClick");
             Assert.Equal(CorrectionHeader.CorrectionType.Line, Header(FileInfoHelper.GetWhiteCorrectFileName(sn)).Type);
+        }
+
+        [UiFact]
+        public void WhiteReference_Surface()
+        {
+            // The surface reference keeps every value of every sample as a line of floats: about 2 GB
+            // at 1024 samples, so a third camera, 64 samples across, is plugged in for it.
+            Environment.SetEnvironmentVariable("SIMCAM_COUNT", "3");
+            Environment.SetEnvironmentVariable("SIMCAM_WIDTH", "64");
+            try
+            {
+                ConnectCamera("BTH00003");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("SIMCAM_WIDTH", null);
+            }
+            Assert.Null(CamerasHelper.LoadWhiteRefFile(Fixture("white.xlsx")));
+
+            RunJob("btnWhitePlane_ItemClick");
+
+            var header = Header(FileInfoHelper.GetWhiteCorrectFileName(service.CameraInfo.InstrumentSN));
+            Assert.Equal(CorrectionHeader.CorrectionType.Face, header.Type);
+            Assert.Equal(64, header.Lines);
+            Assert.Equal(64, header.Samples);
         }
         [UiFact]
         public void CorrectionPanel_ImportAndDeleteFiles_CorrectionTypeAndSwitches()
