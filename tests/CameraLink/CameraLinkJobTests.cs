@@ -16,9 +16,8 @@ namespace Tests.CameraLink
 {
     /// <summary>
     /// The simulated cameras of CamTHCL (serial port COM3 and USB) and CamTCL (COM7) behind the
-    /// simulated frame grabber; one grabber and one process-wide driver state, so one at a time, and not beside the enumeration tests.
+    /// simulated frame grabber; one grabber and one process-wide driver state, so one at a time.
     /// </summary>
-    [Collection("SimCam")]
     public class CameraLinkJobTests
     {
         static CameraLinkJobTests()
