@@ -21,11 +21,11 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using Tests.MileVo;
 using WebAPI;
 using Xunit;
+using static Tests.SelneLix.FormJobs;
 
 namespace Tests.SelneLix
 {
@@ -108,49 +108,17 @@ namespace Tests.SelneLix
             Directory.Delete(dir, true);
         }
 
-        private static IEnumerable<Control> Descendants(Control control)
-        {
-            foreach (Control child in control.Controls)
-            {
-                yield return child;
-                foreach (var c in Descendants(child)) yield return c;
-            }
-        }
-
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-        }
-
         /// <summary>Runs a handler the designer wired to a control, as a click on it does.</summary>
         private static void Click(object owner, string handler, object args = null)
         {
             owner.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(owner, new[] { null, args });
         }
 
-        private static void Pump(Func<bool> until, int milliseconds = 30000)
-        {
-            var end = DateTime.UtcNow.AddMilliseconds(milliseconds);
-            while (!until() && DateTime.UtcNow < end)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-        }
-
-        /// <summary>ConnectForm's connect: InitCamera, on CameraOpened InitCameraConfig, add, MainForm.CameraServiceChange.</summary>
+        /// <summary>Connects the simulated Hikrobot camera (of the serial, if given) as ConnectForm does.</summary>
         private void ConnectCamera(string serial = null)
         {
             service = CamerasHelper.GetCameraServices().Single(i => i.CameraInfo.SensorType == FS2XSensorType.CamH && (serial == null || i.CameraInfo.SerialNumber == serial));
-            var change = (Action<E_ServiceChangeType, CameraService>)Delegate.CreateDelegate(typeof(Action<E_ServiceChangeType, CameraService>), form, "CameraServiceChange");
-            service.Camera = FS2XEnumerate.InitCamera(service.CameraInfo);
-            service.Camera.CameraOpened += () =>
-            {
-                service.InitCameraConfig();
-                CamerasHelper.CameraServices.Add(service);
-                change(E_ServiceChangeType.Added, service);
-            };
-            service.OpenCamera();
+            ConnectAsConnectForm(form, service);
             ShortScan(service);
         }
 
@@ -253,13 +221,10 @@ namespace Tests.SelneLix
                 samples.Value = value;
             }
         }
-            private static CorrectionHeader Header(string path)
+        private static CorrectionHeader Header(string path)
         {
             using (var data = new CorrectionData(path)) return data.Header;
         }
-
-        private static string Fixture(string name, [System.Runtime.CompilerServices.CallerFilePath] string source = "")
-            => Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(source)), "MileVo", name);
 
         [UiFact]
         public void BlackAndWhiteReferences_PointAndLine()

@@ -18,11 +18,11 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
 using Tests.MileVo;
 using Xunit;
+using static Tests.SelneLix.FormJobs;
 
 namespace Tests.SelneLix
 {
@@ -85,15 +85,6 @@ namespace Tests.SelneLix
             base.Dispose();
         }
 
-        private static IEnumerable<Control> Descendants(Control control)
-        {
-            foreach (Control child in control.Controls)
-            {
-                yield return child;
-                foreach (var c in Descendants(child)) yield return c;
-            }
-        }
-
         private T Find<T>(Control root, string name = null) where T : Control
         {
             return Descendants(root).OfType<T>().First(c => name == null || c.Name == name);
@@ -101,13 +92,7 @@ namespace Tests.SelneLix
 
         private static void Pump(Func<bool> until, int seconds = 30)
         {
-            var end = DateTime.UtcNow.AddSeconds(seconds);
-            while (!until() && DateTime.UtcNow < end)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            Assert.True(until(), "timed out");
+            Assert.True(FormJobs.Pump(until, seconds * 1000), "timed out");
         }
 
         /// <summary>The form's thread runs the awaits' continuations, so it pumps while it waits.</summary>
@@ -314,8 +299,5 @@ namespace Tests.SelneLix
             display.SelectedIndex = 0;
             Assert.Equal(infos[0].Data.Select(v => Math.Round(v, 2)), Ys(Find<ChartControl>(chart).Series.First()));
         }
-
-        private static string Fixture(string name, [CallerFilePath] string source = "")
-            => Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(source)), "MileVo", name);
     }
 }

@@ -15,15 +15,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using Tests.MileVo;
 using UpdateServer;
 using WebAPI;
 using Xunit;
+using static Tests.SelneLix.FormJobs;
 
 namespace Tests.SelneLix
 {
@@ -63,12 +61,12 @@ namespace Tests.SelneLix
             var main = StartMainForm();
             var connect = OpenConnectForm(main);
             var service = Rows(connect).Single(i => i.CameraInfo.SerialNumber == "BTH00001");
-            var tiles = Get<Dictionary<string, ImageViewCtrl>>(main, "_dicImageViews");
+            var tiles = Field<Dictionary<string, ImageViewCtrl>>(main, "_dicImageViews");
 
             Assert.Empty(ClickRowButton(connect, service, DialogResult.None));
             Assert.True(service.Connected);
             Assert.Same(service, CamerasHelper.CameraServiceSelected);
-            Assert.Equal(string.Format("已连接{0}台相机".ToMultiLanguage(), 1), Get<BarItem>(main, "btnConnect").Caption);
+            Assert.Equal(string.Format("已连接{0}台相机".ToMultiLanguage(), 1), Field<BarItem>(main, "btnConnect").Caption);
             Assert.Single(tiles);
 
             // Keep the data: the camera closes, its tile and service stay.
@@ -76,7 +74,7 @@ namespace Tests.SelneLix
             Assert.False(service.Connected);
             Assert.Contains(service, CamerasHelper.CameraServices);
             Assert.Single(tiles);
-            Assert.Equal("未连接相机".ToMultiLanguage(), Get<BarItem>(main, "btnConnect").Caption);
+            Assert.Equal("未连接相机".ToMultiLanguage(), Field<BarItem>(main, "btnConnect").Caption);
 
             // Connect again, then drop the data: service and tile go.
             ClickRowButton(connect, service, DialogResult.None);
@@ -105,7 +103,7 @@ namespace Tests.SelneLix
         [UiFact]
         public void UpdateDriver_DownloadsFromTheServer_AndTheCamHInstallerMarksTheDriverInstalled()
         {
-            int port = FreePort();
+            int port = Tests.WebAPI.UpdateTests.FreePort();
             using (var server = new VersionServer($"http://127.0.0.1:{port}/", Versions))
             {
                 server.Start();
@@ -116,8 +114,8 @@ namespace Tests.SelneLix
                 // A driver that is no installer: downloaded with progress into the driver folder.
                 var form = Track(new UpdateDriverFrom("CamB"));
                 form.Show();
-                WaitUntil(() => Get<LabelControl>(form, "lblMessage").Text == "文件已下载".ToMultiLanguage(), 20000);
-                Assert.Equal(100, Convert.ToInt32(Get<ProgressBarControl>(form, "progressShow").EditValue));
+                WaitUntil(() => Field<LabelControl>(form, "lblMessage").Text == "文件已下载".ToMultiLanguage(), 20000);
+                Assert.Equal(100, Convert.ToInt32(Field<ProgressBarControl>(form, "progressShow").EditValue));
                 Assert.Equal(File.ReadAllBytes(Path.Combine(Versions, "89", "1", "CamB_driver.txt")),
                     File.ReadAllBytes(Path.Combine(GlobalSettings.ApplyInfo.DriverPath, "CamB_driver.txt")));
 
@@ -135,30 +133,30 @@ namespace Tests.SelneLix
             Environment.SetEnvironmentVariable("SIMCAM_COUNT", "2");
             var main = StartMainForm();
             var first = ConnectBoth(main, out var second);
-            var parameters = Get<CameraParamsCtrl>(main, "cameraParamsCtrl1");
-            var display = Get<DispalyConfigCtrl>(main, "dispalyConfigCtrl1");
+            var parameters = Field<CameraParamsCtrl>(main, "cameraParamsCtrl1");
+            var display = Field<DispalyConfigCtrl>(main, "dispalyConfigCtrl1");
 
             // The status bar's camera combo selects the second camera for every panel.
-            var combo = Get<BarEditItem>(main, "barCameras");
-            combo.EditValue = Get<RepositoryItemComboBox>(main, "rcboCameras").Items.Cast<ListItem>().Single(i => (string)i.Value == second.CameraInfo.InstrumentSN);
+            var combo = Field<BarEditItem>(main, "barCameras");
+            combo.EditValue = Field<RepositoryItemComboBox>(main, "rcboCameras").Items.Cast<ListItem>().Single(i => (string)i.Value == second.CameraInfo.InstrumentSN);
             Assert.Same(second, CamerasHelper.CameraServiceSelected);
-            Assert.Equal(second.CameraParamsSetting.ExposureTime.Value.ToString("0.###"), Get<TextEdit>(parameters, "txtExposureTime").Text);
+            Assert.Equal(second.CameraParamsSetting.ExposureTime.Value.ToString("0.###"), Field<TextEdit>(parameters, "txtExposureTime").Text);
 
-            Get<TextEdit>(parameters, "txtExposureTime").Text = "4321";
-            Assert.Empty(ClickAnswering(Get<SimpleButton>(parameters, "btnApply"), DialogResult.OK));
+            Field<TextEdit>(parameters, "txtExposureTime").Text = "4321";
+            Assert.Empty(ClickAnswering(Field<SimpleButton>(parameters, "btnApply"), DialogResult.OK));
             Assert.Equal(4321, second.Camera.GetExposureTime().Value);
             Assert.NotEqual(4321, first.Camera.GetExposureTime().Value);
 
             // A mistake the panel catches: an exposure beyond the camera's range is refused.
-            Get<TextEdit>(parameters, "txtExposureTime").Text = "99999999";
-            var refused = ClickAnswering(Get<SimpleButton>(parameters, "btnApply"), DialogResult.OK);
+            Field<TextEdit>(parameters, "txtExposureTime").Text = "99999999";
+            var refused = ClickAnswering(Field<SimpleButton>(parameters, "btnApply"), DialogResult.OK);
             var range = second.CameraParamsSetting.ExposureTime;
-            Assert.Equal(new[] { string.Format("[{0}]超出范围：{1}~{2}".ToMultiLanguage(), Get<LabelControl>(parameters, "lblExposureTime").Text, range.Min, range.Max) }, refused);
+            Assert.Equal(new[] { string.Format("[{0}]超出范围：{1}~{2}".ToMultiLanguage(), Field<LabelControl>(parameters, "lblExposureTime").Text, range.Min, range.Max) }, refused);
             Assert.Equal(4321, second.Camera.GetExposureTime().Value);
 
             // Display: the red channel snaps to the camera's nearest band.
-            Get<TextEdit>(display, "txtChannelR").Text = "640";
-            Assert.Empty(ClickAnswering(Get<SimpleButton>(display, "btnApply"), DialogResult.OK));
+            Field<TextEdit>(display, "txtChannelR").Text = "640";
+            Assert.Empty(ClickAnswering(Field<SimpleButton>(display, "btnApply"), DialogResult.OK));
             Assert.InRange(second.DisplaySetting.ChannelR, 635, 645);
             Assert.Equal(second.CameraParamsSetting.WaveLength[second.DisplaySetting.IndexR], second.DisplaySetting.ChannelR);
             Assert.NotEqual(second.DisplaySetting.ChannelR, first.DisplaySetting.ChannelR);
@@ -176,8 +174,8 @@ namespace Tests.SelneLix
             first.RefreshDisplaySetting();
 
             // The status bar's check box "sync to all cameras".
-            var sync = FindControls(main).OfType<CheckEdit>().Single(c => c.Properties == Get<object>(main, "chkSyncCameraParams"));
-            Assert.True(Get<BarEditItem>(main, "barSyncToCamera").Enabled);
+            var sync = FindControls(main).OfType<CheckEdit>().Single(c => c.Properties == Field<object>(main, "chkSyncCameraParams"));
+            Assert.True(Field<BarEditItem>(main, "barSyncToCamera").Enabled);
             var messages = Answering(DialogResult.OK, () => sync.Checked = true);
 
             Assert.Equal(new[] { "同步完成".ToMultiLanguage() }, messages);
@@ -220,14 +218,14 @@ namespace Tests.SelneLix
 
         private static List<CameraService> Rows(ConnectForm connect)
         {
-            return Get<DevExpress.XtraGrid.GridControl>(connect, "gcColor").DataSource as List<CameraService> ?? new List<CameraService>();
+            return Field<DevExpress.XtraGrid.GridControl>(connect, "gcColor").DataSource as List<CameraService> ?? new List<CameraService>();
         }
 
         /// <summary>Clicks the action button (connect, disconnect or update driver) in the camera's row.</summary>
         private static string[] ClickRowButton(ConnectForm connect, CameraService service, DialogResult answer)
         {
-            var grid = FindControls(Get<DevExpress.XtraGrid.GridControl>(connect, "gcColor")).OfType<DataGridView>().Single();
-            var operate = grid.Columns.Cast<DataGridViewColumn>().Single(c => c.Tag == Get<object>(connect, "colOperate")).Index;
+            var grid = FindControls(Field<DevExpress.XtraGrid.GridControl>(connect, "gcColor")).OfType<DataGridView>().Single();
+            var operate = grid.Columns.Cast<DataGridViewColumn>().Single(c => c.Tag == Field<object>(connect, "colOperate")).Index;
             int row = Rows(connect).IndexOf(service);
             grid.CurrentCell = grid.Rows[row].Cells[operate];
             return Answering(answer, () => Call(grid, "OnCellClick", new DataGridViewCellEventArgs(operate, row)));
@@ -295,11 +293,6 @@ namespace Tests.SelneLix
             }
         }
 
-        private static T Get<T>(object owner, string field)
-        {
-            return (T)owner.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-        }
-
         private static void Call(object owner, string method, params object[] args)
         {
             for (var type = owner.GetType(); ; type = type.BaseType)
@@ -313,34 +306,9 @@ namespace Tests.SelneLix
             }
         }
 
-        private static void ProcessEvents(int milliseconds)
-        {
-            DateTime until = DateTime.Now.AddMilliseconds(milliseconds);
-            while (DateTime.Now < until)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-        }
-
         private static void WaitUntil(Func<bool> condition, int milliseconds)
         {
-            DateTime until = DateTime.Now.AddMilliseconds(milliseconds);
-            while (!condition() && DateTime.Now < until)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            Assert.True(condition(), "timed out");
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
+            Assert.True(Pump(condition, milliseconds), "timed out");
         }
     }
 }

@@ -9,10 +9,10 @@ using SelneLix.Loading;
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using WebAPI;
 using Xunit;
+using static Tests.SelneLix.FormJobs;
 
 namespace Tests.SelneLix
 {
@@ -24,19 +24,6 @@ namespace Tests.SelneLix
     [Collection("SelneLix")]
     public class MainFormTests
     {
-        /// <summary>
-        /// Runs the UI thread's message loop for a while, so Load, Shown and the splash close run.
-        /// </summary>
-        private static void ProcessEvents(int milliseconds)
-        {
-            DateTime until = DateTime.Now.AddMilliseconds(milliseconds);
-            while (DateTime.Now < until)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-        }
-
         [UiFact]
         public void MainForm_StartsAsProgramDoes_AndClosesAfterConfirmation()
         {

@@ -16,14 +16,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using UpdateServer;
 using WebAPI;
 using Xunit;
+using static Tests.SelneLix.FormJobs;
 
 namespace Tests.SelneLix
 {
@@ -74,27 +72,12 @@ namespace Tests.SelneLix
             SystemApi.ServerUrl = "http://127.0.0.1:1/";
         }
 
-        private static void ProcessEvents(int milliseconds)
-        {
-            DateTime until = DateTime.Now.AddMilliseconds(milliseconds);
-            while (DateTime.Now < until)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-        }
-
         private MainForm StartMainForm()
         {
             form = new MainForm();
             form.Show();
             ProcessEvents(800);
             return form;
-        }
-
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
         }
 
         /// <summary>Runs a handler the designer wired to a control (menu item, button).</summary>
@@ -133,15 +116,7 @@ namespace Tests.SelneLix
             LensSetupCtrl lens = Field<LensSetupCtrl>(form, "lensSetupCtrl1");
             Assert.False(Field<Control>(lens, "sidePanel1").Enabled);
             CameraService service = CamerasHelper.GetCameraServices().First(s => s.CameraInfo.SensorType == FS2XSensorType.Toupcam);
-            var change = (Action<E_ServiceChangeType, CameraService>)Delegate.CreateDelegate(typeof(Action<E_ServiceChangeType, CameraService>), form, "CameraServiceChange");
-            service.Camera = FS2XEnumerate.InitCamera(service.CameraInfo);
-            service.Camera.CameraOpened += () =>
-            {
-                service.InitCameraConfig();
-                CamerasHelper.CameraServices.Add(service);
-                change(E_ServiceChangeType.Added, service);
-            };
-            service.OpenCamera();
+            ConnectAsConnectForm(form, service);
             ProcessEvents(500);
             Assert.True(Field<Control>(lens, "sidePanel1").Enabled);
             LensPort port = LensPort.Open(service.CameraInfo.SerialNumber);
@@ -278,10 +253,7 @@ namespace Tests.SelneLix
             Directory.CreateDirectory(folder);
             File.WriteAllText(Path.Combine(folder, "update.txt"), "new build");
             File.WriteAllText(Path.Combine(folder, "version.json"), "{\"version_name\":\"2.0.next\",\"description\":\"next\",\"release_date\":\"2025-01-15\",\"file\":\"update.txt\"}");
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = Tests.WebAPI.UpdateTests.FreePort();
             UserInfo userInfo = GlobalSettings.UserInfo;
             GlobalSettings.UserInfo = new UserInfo { Language = userInfo.Language };
             try

@@ -115,7 +115,7 @@ namespace Tests.WebAPI
                 $"{{\"version_name\":\"2.0.{build}\",\"description\":\"notes\",\"release_date\":\"2025-01-15\",\"file\":\"{file}\"}}");
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
