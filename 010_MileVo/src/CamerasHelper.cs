@@ -272,11 +272,14 @@ namespace MileVo
         }
 
         /// <summary>
-        /// 各已连接相机自动曝光（同时进行）
+        /// 各已连接相机依次自动曝光，在调用的界面线程上进行：开始采集时图像控件要同步调用这个线程
         /// </summary>
         public static void AutoExposure()
         {
-            Parallel.ForEach(ConnectedCameraServices, service => service.DataHandler.AutoExposure());
+            foreach (var service in ConnectedCameraServices)
+            {
+                service.DataHandler.AutoExposure();
+            }
         }
 
         public static void SaveAllConfig()
