@@ -44,6 +44,12 @@ namespace Tests.Hyperspectral
             Assert.InRange(x, 94.95, 95.15); Assert.InRange(z, 108.78, 108.98);
             (x, y, z) = ColorFormula.Spectrum2XYZ(white, LightSource.A, Angle.TwoDegree);
             Assert.InRange(x, 109.65, 110.05); Assert.InRange(z, 35.38, 35.78); // 1 nm tables: 109.85, 35.58
+            // fluorescent lamps: the mercury lines between the 10 nm steps count (CIE 15 chromaticities of F2, F11)
+            foreach (var (ls, cx, cy) in new[] { (LightSource.F2, 0.3721, 0.3753), (LightSource.F11, 0.3805, 0.3771) })
+            {
+                (x, y, z) = ColorFormula.Spectrum2XYZ(white, ls, Angle.TwoDegree);
+                Assert.Equal(cx, x / (x + y + z), 2); Assert.Equal(cy, y / (x + y + z), 2);
+            }
             var w = ColorFormula.Spectrum2XYZ(white, LightSource.D65, Angle.TenDegree);
             var lab = ColorFormula.XYZ2LAB(w.X / 2, w.Y / 2, w.Z / 2, LightSource.D65, Angle.TenDegree);
             Assert.Equal(76.07, lab.L, 2); Assert.Equal(0, lab.a, 1); Assert.Equal(0, lab.b, 1);
