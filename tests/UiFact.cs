@@ -76,6 +76,13 @@ namespace Tests
                 thread.Start();
                 if (!ready.WaitOne(30000))
                     throw new InvalidOperationException("a control was made off the UI thread before it started");
+                // As in the program, the message loop ends before the end: the test domain is
+                // unloaded, its objects finalized, only after the UI thread has left X11.
+                AppDomain.CurrentDomain.DomainUnload += (s, e) =>
+                {
+                    context.Post(_ => Application.ExitThread(), null);
+                    thread.Join(10000);
+                };
             }
             return context;
         }
