@@ -9,23 +9,16 @@ namespace SimCam
         /// <summary>Number of simulated cameras of each kit: env var SIMCAM_COUNT, 1 when unset.</summary>
         public const string CountVariable = "SIMCAM_COUNT";
 
-        public static int Count
-        {
-            get
-            {
-                var text = Environment.GetEnvironmentVariable(CountVariable);
-                return int.TryParse(text, out var n) && n >= 0 ? n : 1;
-            }
-        }
+        public static int Count => Number(CountVariable, 0, 1);
 
         /// <summary>Samples across the sensor of a camera plugged in from now on: env var SIMCAM_WIDTH, 1024 when unset.</summary>
-        public static int Width
+        public static int Width => Number("SIMCAM_WIDTH", 64, 1024);
+
+        /// <summary>The env var's whole number when it is at least least, else unset.</summary>
+        private static int Number(string variable, int least, int unset)
         {
-            get
-            {
-                var text = Environment.GetEnvironmentVariable("SIMCAM_WIDTH");
-                return int.TryParse(text, out var n) && n >= 64 ? n : 1024;
-            }
+            var text = Environment.GetEnvironmentVariable(variable);
+            return int.TryParse(text, out var n) && n >= least ? n : unset;
         }
     }
 

@@ -90,15 +90,10 @@ namespace Tests.SelneLix
             return Descendants(root).OfType<T>().First(c => name == null || c.Name == name);
         }
 
-        private static void Pump(Func<bool> until, int seconds = 30)
-        {
-            Assert.True(FormJobs.Pump(until, seconds * 1000), "timed out");
-        }
-
         /// <summary>The form's thread runs the awaits' continuations, so it pumps while it waits.</summary>
         private static void Pump(System.Threading.Tasks.Task task)
         {
-            Pump(() => task.IsCompleted);
+            WaitUntil(() => task.IsCompleted);
             task.GetAwaiter().GetResult();
         }
 
@@ -108,7 +103,7 @@ namespace Tests.SelneLix
             bool stopped = false;
             CamerasHelper.AllCamera_GrabStopped = () => stopped = true;
             var task = CamerasHelper.StartAllGrabAsync(grabType);
-            Pump(() => task.IsCompleted && stopped && CamerasHelper.GetAllCompleted());
+            WaitUntil(() => task.IsCompleted && stopped && CamerasHelper.GetAllCompleted());
             task.GetAwaiter().GetResult();
         }
 
@@ -130,12 +125,12 @@ namespace Tests.SelneLix
             Grab(E_GrabType.Grab);
             var view = Find<ImageView>(tiles[service.CameraInfo.InstrumentSN]);
             // The tile draws the final image once the grab has stopped, through the UI thread.
-            Pump(() => typeof(ImageView).GetField("image", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view) != null);
+            WaitUntil(() => typeof(ImageView).GetField("image", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view) != null);
             var c = new Point(view.ClientSize.Width / 2, view.ClientSize.Height / 2);
             Select(SelectionType.Point, c, c);
             Select(SelectionType.Rectangular, new Point(c.X - 2, c.Y - 10), new Point(c.X + 2, c.Y + 10));
             var infos = Find<GridControl>(chart).DataSource as List<SeriesInfo>;
-            Pump(() => infos?.Count == 2, 5);
+            WaitUntil(() => infos?.Count == 2, 5000);
             return infos;
         }
 
@@ -186,11 +181,11 @@ namespace Tests.SelneLix
 
             CamerasHelper.IsPreview = true;
             var start = CamerasHelper.StartAllPreviewCameraAsync();
-            Pump(() => started && preview.LastBitmap != null && sharpness.Text.StartsWith("清晰度：".ToMultiLanguage()));
+            WaitUntil(() => started && preview.LastBitmap != null && sharpness.Text.StartsWith("清晰度：".ToMultiLanguage()));
             Assert.True(double.Parse(sharpness.Text.Substring("清晰度：".ToMultiLanguage().Length)) > 0);
 
             var stop = CamerasHelper.StopAllPreviewCameraAsync();
-            Pump(() => stopped && stop.IsCompleted);
+            WaitUntil(() => stopped && stop.IsCompleted);
             CamerasHelper.IsPreview = false;
             var last = preview.LastBitmap;
             Thread.Sleep(500);

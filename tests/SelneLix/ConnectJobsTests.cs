@@ -305,10 +305,5 @@ namespace Tests.SelneLix
                 }
             }
         }
-
-        private static void WaitUntil(Func<bool> condition, int milliseconds)
-        {
-            Assert.True(Pump(condition, milliseconds), "timed out");
-        }
     }
 }

@@ -9,6 +9,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
+using Xunit;
 
 namespace Tests.SelneLix
 {
@@ -25,6 +26,12 @@ namespace Tests.SelneLix
                 Thread.Sleep(10);
             }
             return until();
+        }
+
+        /// <summary>Pumps until the condition holds; fails the test when the time is up first.</summary>
+        public static void WaitUntil(Func<bool> condition, int milliseconds = 30000)
+        {
+            Assert.True(Pump(condition, milliseconds), "timed out");
         }
 
         /// <summary>Runs the UI thread's message loop for a while, so Load, Shown and posted work run.</summary>
