@@ -33,7 +33,8 @@ namespace ImgView
             btnNone.Click += (s, e) => SelectTool(SelectionType.None);
             btnPoint.Click += (s, e) => SelectTool(SelectionType.Point);
             btnRectangle.Click += (s, e) => SelectTool(SelectionType.Rectangular);
-            toolStrip = new ToolStrip(btnNone, btnPoint, btnRectangle) { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden };
+            toolStrip = new ToolStrip { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden };
+            toolStrip.Items.AddRange(new ToolStripItem[] { btnNone, btnPoint, btnRectangle });
             Controls.Add(imageView);
             Controls.Add(toolStrip);
         }

@@ -259,8 +259,8 @@ namespace Tests.SelneLix
                 {
                     saved = true;
                     Click(f, "btnSave_Click");
+                    ChooseTool(f, SelectionType.Point);
                     var view = Descendants(f).OfType<ImageView>().Single();
-                    view.Tool = SelectionType.Point;
                     var at = new MouseEventArgs(MouseButtons.Left, 1, view.ClientSize.Width / 2, view.ClientSize.Height / 2, 0);
                     foreach (var name in new[] { "OnMouseDown", "OnMouseUp" })
                         typeof(ImageView).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(view, new object[] { at });

@@ -110,8 +110,9 @@ namespace Tests.SelneLix
         /// <summary>A selection drawn with the mouse on the tile's image view, from one client point to another.</summary>
         private void Select(SelectionType tool, Point from, Point to)
         {
-            var view = Find<ImageView>(tiles[service.CameraInfo.InstrumentSN]);
-            view.Tool = tool;
+            var tile = tiles[service.CameraInfo.InstrumentSN];
+            ChooseTool(tile, tool);
+            var view = Find<ImageView>(tile);
             foreach (var (name, at) in new[] { ("OnMouseDown", from), ("OnMouseMove", to), ("OnMouseUp", to) })
             {
                 typeof(ImageView).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic)

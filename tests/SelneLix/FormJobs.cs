@@ -1,10 +1,12 @@
 using BrireToCamModel.Enums;
 using FS2XCameras;
+using ImgView;
 using MileVo;
 using SelneLix;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
@@ -49,6 +51,17 @@ namespace Tests.SelneLix
                 yield return child;
                 foreach (var c in Descendants(child)) yield return c;
             }
+        }
+
+        /// <summary>Chooses the selection tool on an image tile as a user does, with its button (无, 点, 矩形), which must be drawn: owned by the strip.</summary>
+        public static void ChooseTool(Control tile, SelectionType tool)
+        {
+            var tools = Descendants(tile).OfType<ImageViewWithTools>().Single();
+            var strip = Descendants(tools).OfType<ToolStrip>().Single();
+            var button = strip.Items[Array.IndexOf(new[] { SelectionType.None, SelectionType.Point, SelectionType.Rectangular }, tool)];
+            Assert.Same(strip, button.Owner);
+            button.PerformClick();
+            Assert.Equal(tool, tools.imageView.Tool);
         }
 
         /// <summary>A data file of the MileVo tests.</summary>
