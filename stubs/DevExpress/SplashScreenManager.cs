@@ -154,7 +154,9 @@ namespace DevExpress.XtraSplashScreen
 
         private void Close()
         {
-            OnFormThread(form.Close);
+            // Disposed, not closed: Mono ignores a form's Close while a modal dialog (the connect
+            // dialog, a message box) is the active form, and the wait form would stay.
+            OnFormThread(form.Dispose);
             thread.Join(5000);
         }
 
