@@ -28,10 +28,11 @@ namespace SimCam
         /// Fills a frame of width × height pixels (1 byte each when bytesPerPixel is 1, else
         /// little-endian 16-bit) with a scene that varies along both axes: a spectrum-like curve
         /// along y times stripes along x, brightened by exposure (µs, full scale at 20 ms) and gain,
-        /// drifting slowly with the frame number.
+        /// drifting slowly with the frame number. With the shutter closed (dark) every pixel holds
+        /// the sensor's small dark level instead.
         /// </summary>
         public static unsafe void Fill(IntPtr buffer, int width, int height, int bytesPerPixel, int maxValue,
-            double exposureUs, double gain, long frame, bool flipX, bool flipY)
+            double exposureUs, double gain, long frame, bool flipX, bool flipY, bool dark = false)
         {
             double level = Math.Min(1.0, exposureUs / 20000.0) * Math.Max(0.0, gain) * maxValue;
             var stripes = new double[width];
@@ -48,7 +49,7 @@ namespace SimCam
                 double row = (0.55 + 0.4 * Math.Sin(Math.PI * (yy + 0.5) / Math.Max(1, height))) * level;
                 for (int x = 0; x < width; x++)
                 {
-                    int v = (int)Math.Min(maxValue, row * stripes[x]);
+                    int v = dark ? maxValue / 64 : (int)Math.Min(maxValue, row * stripes[x]);
                     if (bytesPerPixel == 1) p8[y * width + x] = (byte)v;
                     else p16[y * width + x] = (ushort)v;
                 }

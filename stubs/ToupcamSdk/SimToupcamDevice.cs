@@ -124,6 +124,14 @@ namespace Cameras.Toupcam
 
         public int FinalHeight => (int)RoiH.Sum(h => h) / Binning;
 
+        /// <summary>
+        /// The mechanical shutter is closed: option MECHANICALSHUTTER at 1, or I/O line 1 in user
+        /// output mode (3) with the user value 0. IoValues keys a control by (line, (type - 1) / 2).
+        /// </summary>
+        public bool ShutterClosed => Option(ToupcamExtern.eOPTION.OPTION_MECHANICALSHUTTER) == 1
+            || IoValues.TryGetValue((1, ((int)ToupcamExtern.eIoControType.IOCONTROLTYPE_SET_OUTPUTMODE - 1) / 2), out var mode) && mode == 3
+               && IoValues.TryGetValue((1, ((int)ToupcamExtern.eIoControType.IOCONTROLTYPE_SET_USERVALUE - 1) / 2), out var value) && value == 0;
+
         public double FrameRate => Math.Min(Option(ToupcamExtern.eOPTION.OPTION_PRECISE_FRAMERATE) / 10.0, 1e6 / Math.Max(1u, ExpoTime));
 
         public void StartStream(ToupcamExtern.DelegateEventCallback callback)
@@ -175,7 +183,7 @@ namespace Cameras.Toupcam
             {
                 int width, height, bpp, maxValue;
                 double exposure, gain;
-                bool flipX, flipY;
+                bool flipX, flipY, dark;
                 ToupcamExtern.DelegateEventCallback callback;
                 lock (Sync)
                 {
@@ -214,13 +222,14 @@ namespace Cameras.Toupcam
                     gain = ExpoAGain / 100.0;
                     flipX = HFlip;
                     flipY = VFlip;
+                    dark = ShutterClosed;
                     callback = Callback;
                 }
                 var data = new byte[width * height * bpp];
                 var handle = GCHandle.Alloc(data, GCHandleType.Pinned);
                 try
                 {
-                    SimPattern.Fill(handle.AddrOfPinnedObject(), width, height, bpp, maxValue, exposure, gain, frame, flipX, flipY);
+                    SimPattern.Fill(handle.AddrOfPinnedObject(), width, height, bpp, maxValue, exposure, gain, frame, flipX, flipY, dark);
                 }
                 finally
                 {

@@ -112,19 +112,24 @@ namespace Tests.MileVo
         [Fact]
         public void BlackAndWhiteReferences_ThenCaptureWithDarkCurrentAndLensCorrection()
         {
-            var service = ConnectAll().Single();
+            // The Toupcam camera has a calibration shutter: closed for the black reference as MainForm does it.
+            var service = ConnectAll(FS2XSensorType.Toupcam).Single();
             ShortScan(service);
             var sn = service.CameraInfo.SerialNumber;
+            Assert.True(CamerasHelper.AllBlackCalibrationShutter);
 
-            // The simulated shutter does not darken the scene: this "black" is the scene itself.
+            CamerasHelper.SetBlackCalibrationShutter(false);
             GrabAndWait(E_GrabType.BlackGrab);
+            CamerasHelper.SetBlackCalibrationShutter(true);
             CamerasHelper.SaveAllCalibrationDataAsync(true).GetAwaiter().GetResult();
+            float darkLevel;
             using (var black = new CorrectionData(FileInfoHelper.GetBlackCorrectFileName(sn)))
             {
                 Assert.Equal(CorrectionHeader.CorrectionType.Line, black.Header.Type);
                 Assert.Equal(CorrectionHeader.CorrectionDataType.BlackCorrection, black.Header.DataType);
                 Assert.Equal(1, black.Header.Lines);
                 Assert.Equal(100, service.DataHandler.Spe.Lines);
+                darkLevel = black.GetLineData(0).Average();
             }
 
             service.DataHandler.ReflexCoefficient = Enumerable.Repeat(0.99f, (int)service.CameraParamsSetting.Bands.Value).ToArray();
@@ -140,12 +145,16 @@ namespace Tests.MileVo
                     Assert.Equal(CorrectionHeader.CorrectionDataType.WhiteCorrection, white.Header.DataType);
                     Assert.Equal(sn, white.Header.CameraSN);
                     Assert.Equal(0.99f, white.Header.ReflexCoefficient[0]);
+                    // The point white is the spectrum captured at the white point.
+                    if (type == CorrectionHeader.CorrectionType.Point)
+                        Assert.Equal(service.DataHandler.Spe[service.DataHandler.WhitePoint.Value], white.GetPointData(0, 0));
                 }
             }
 
-            // Plain capture, then the same with the dark file subtracted and a lens file of 0.5.
+            // Plain capture, well above the dark level; then the same with the dark file subtracted and a lens file of 0.5.
             GrabAndWait(E_GrabType.Grab);
             double plain = Mean(service.DataHandler.Spe);
+            Assert.InRange(darkLevel, 0, plain / 10);
             var lensFile = "sim.briretolenstxt";
             LensAdjustInfo.Save(FileInfoHelper.GetLensCorrectFileName(lensFile), new LensAdjustInfo
             {
@@ -165,7 +174,7 @@ namespace Tests.MileVo
             Assert.True(hdr.DeductingDarkCurrent);
             Assert.True(hdr.LensAdjust);
             Assert.Equal(EnumLensAdjustMode.surface, hdr.LensAdjustMode);
-            Assert.InRange(Mean(service.DataHandler.Spe), 0, plain * 0.2);
+            Assert.InRange(Mean(service.DataHandler.Spe), (plain - darkLevel) * 0.4, (plain - darkLevel) * 0.6);
 
             service.CorrectSetting.DeductDarkcurrent = false;
             GrabAndWait(E_GrabType.Grab);

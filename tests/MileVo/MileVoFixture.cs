@@ -16,7 +16,7 @@ namespace Tests.MileVo
     /// </summary>
     public abstract class MileVoTestBase : IDisposable
     {
-        protected static readonly string[] SimSerials = { "BTH00001", "BTH00002", "BTH00003" };
+        protected static readonly string[] SimSerials = { "BTH00001", "BTH00002", "BTH00003", "BTT00001" };
 
         protected MileVoTestBase(int cameras = 1)
         {
@@ -74,10 +74,11 @@ namespace Tests.MileVo
             return service;
         }
 
-        protected static CameraService[] ConnectAll()
+        /// <summary>Connects the cameras of one make: Hikrobot, or Toupcam, whose shutter closes for the black reference.</summary>
+        protected static CameraService[] ConnectAll(FS2XSensorType make = FS2XSensorType.CamH)
         {
             return CamerasHelper.GetCameraServices()
-                .Where(i => i.CameraInfo.SensorType == FS2XSensorType.CamH)
+                .Where(i => i.CameraInfo.SensorType == make)
                 .OrderBy(i => i.CameraInfo.SerialNumber)
                 .Select(Connect).ToArray();
         }

@@ -11,6 +11,7 @@ using Hyperspectral.SpectralFile;
 using Hyperspectral.Tools;
 using ImgView;
 using MileVo;
+using MileVo.Utils;
 using SelneLix;
 using SelneLix.UserControls;
 using SelneLix.ViewModels;
@@ -114,10 +115,10 @@ namespace Tests.SelneLix
             owner.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(owner, new[] { null, args });
         }
 
-        /// <summary>Connects the simulated Hikrobot camera (of the serial, if given) as ConnectForm does.</summary>
+        /// <summary>Connects the simulated camera of the serial (else the Hikrobot one) as ConnectForm does.</summary>
         private void ConnectCamera(string serial = null)
         {
-            service = CamerasHelper.GetCameraServices().Single(i => i.CameraInfo.SensorType == FS2XSensorType.CamH && (serial == null || i.CameraInfo.SerialNumber == serial));
+            service = CamerasHelper.GetCameraServices().Single(i => serial == null ? i.CameraInfo.SensorType == FS2XSensorType.CamH : i.CameraInfo.SerialNumber == serial);
             ConnectAsConnectForm(form, service);
             ShortScan(service);
         }
@@ -388,15 +389,18 @@ namespace Tests.SelneLix
         [UiFact]
         public void FileSave_RawReflectanceWhiteAndBlack_WithSmoothingAndScaling()
         {
-            ConnectCamera();
+            // The Toupcam camera closes its shutter for the black reference; the line white file
+            // takes the panel's default surface correction down to the line correction.
+            ConnectCamera("BTT00001");
             Assert.Null(CamerasHelper.LoadWhiteRefFile(Fixture("white.xlsx")));
             RunJob("btnCorrectBlack_ItemClick");
             RunJob("btnWhiteLine_ItemClick");
-            Field<RadioGroup>(Field<CorrectionCtrl>(form, "correctionCtrl1"), "rdoWhiteCorrectType").EditValue = (int)E_WhiteCorrectType.点校正;
+            Assert.Equal(E_WhiteCorrectType.面校正, service.CorrectSetting.WhiteCorrectType);
             RunJob("btnCollect_ItemClick");
 
             // Nothing chosen is refused; then all four, SG smoothing and min-max scaling.
             string project = Path.Combine(dir, "proj");
+            int window = 0;
             dialogs[typeof(SaveData)] = f =>
             {
                 Field<CheckEdit>(f, "chkRawData").Checked = false;
@@ -405,18 +409,42 @@ namespace Tests.SelneLix
                     Field<CheckEdit>(f, name).Checked = true;
                 Field<ComboBoxEdit>(f, "cboSmoothing").SelectedIndex = (int)SpectralSmoothingEnum.SG平滑;
                 Field<ComboBoxEdit>(f, "cboScaling").SelectedIndex = 1;
+                window = int.Parse(Field<ComboBoxEdit>(f, "cboWindowSize").Text);
                 fileToPick = project;
                 Click(f, "btnSave_Click");
             };
             Click(form, "btnItemSave_ItemClick");
             Assert.Equal(Message("请选择要保存的数据"), messages.First());
             foreach (var suffix in new[] { ".hdr", ".spe", "_Ref.hdr", "_Ref.spe", ".briretowhite", ".briretoblack" })
-                Assert.True(File.Exists(project + "_BTH00001" + suffix), suffix);
+                Assert.True(File.Exists(project + "_BTT00001" + suffix), suffix);
             // Scaled data is saved as floats.
-            var raw = HDR.FromFile(project + "_BTH00001.hdr");
+            var raw = HDR.FromFile(project + "_BTT00001.hdr");
             Assert.Equal(4, raw.DataType);
             Assert.Equal(service.DataHandler.Spe.Lines, raw.Lines);
             Assert.Equal(dir, GlobalSettings.UserInfo.LastSavePath);
+
+            // Reflectance: panel × (raw − black) / (white − black), black and white of the pixel's sample, then smoothed and scaled.
+            float[] black, white, panel;
+            using (var file = new CorrectionData(project + "_BTT00001.briretoblack")) black = file.GetLineData(0);
+            using (var file = new CorrectionData(project + "_BTT00001.briretowhite"))
+            {
+                white = file.GetLineData(0);
+                panel = file.Header.ReflexCoefficient;
+            }
+            Assert.InRange(black.Max(), 0, 255 / 32);
+            var spe = service.DataHandler.Spe;
+            int samples = spe.Samples;
+            using (var reflectance = new SPE(project + "_BTT00001_Ref.hdr"))
+            {
+                foreach (var at in new[] { new Point(1, 5), new Point(spe.Lines / 2, samples / 2), new Point(spe.Lines - 1, samples - 3) })
+                {
+                    var expected = spe[at].Select((v, b) => Math.Min(2, Math.Max(0, panel[b] * (v - black[b * samples + at.Y]) / (white[b * samples + at.Y] - black[b * samples + at.Y])))).ToArray();
+                    Assert.InRange(expected.Average(), 0.3, 2);
+                    expected = ScalingHandler.PreSpectra(expected, SpectralSmoothingEnum.SG平滑, SpectralFeatureScalingEnum.最大最小归一化, new[] { window });
+                    var saved = reflectance[at];
+                    for (int b = 0; b < expected.Length; b++) Assert.Equal(expected[b], saved[b], 1e-3);
+                }
+            }
         }
     }
 }

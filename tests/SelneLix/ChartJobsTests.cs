@@ -6,7 +6,9 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid;
+using FS2XCameras;
 using Globalization;
+using Hyperspectral.ReflCharFile;
 using ImgView;
 using MileVo;
 using NPOI.XSSF.UserModel;
@@ -50,7 +52,7 @@ namespace Tests.SelneLix
             var table = new TableLayoutPanel { Dock = DockStyle.Fill };
             form.Controls.Add(table);
             form.Controls.Add(chart);
-            service = ConnectAll().Single();
+            service = ConnectAll(FS2XSensorType.Toupcam).Single();
             ShortScan(service);
             viewModel.RefreshTableRowsColumns(true, service, table, tiles);
             form.Show();
@@ -120,10 +122,11 @@ namespace Tests.SelneLix
             }
         }
 
-        /// <summary>Captures once and draws a point and a small rectangle in the middle of the tile (the short scan is a narrow image).</summary>
-        private List<SeriesInfo> CaptureAndSelect()
+        /// <summary>Clears the chart and captures once, as MainForm does, then draws a point and a small rectangle in the middle of the tile (the short scan is a narrow image).</summary>
+        private List<SeriesInfo> CaptureAndSelect(E_GrabType grabType = E_GrabType.Grab)
         {
-            Grab(E_GrabType.Grab);
+            viewModel.ClearChart(false);
+            Grab(grabType);
             var view = Find<ImageView>(tiles[service.CameraInfo.InstrumentSN]);
             // The tile draws the final image once the grab has stopped, through the UI thread.
             WaitUntil(() => typeof(ImageView).GetField("image", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view) != null);
@@ -263,7 +266,7 @@ namespace Tests.SelneLix
             var display = Find<ComboBoxEdit>(chart, "cboDisplayType");
             var whiteFileName = GlobalSettings.UserInfo.WhiteSpectralFileName;
             GlobalSettings.UserInfo.WhiteSpectralFileName = "missing.xlsx";
-            var infos = CaptureAndSelect();
+            CaptureAndSelect();
 
             // No white reference reflectance file: a notice and the chart stays on raw signal.
             display.SelectedIndex = 1;
@@ -272,25 +275,53 @@ namespace Tests.SelneLix
             Assert.Equal(E_SpecDisplayType.原始信号, service.DisplaySetting.SpecDisplayType);
             GlobalSettings.UserInfo.WhiteSpectralFileName = whiteFileName;
 
-            // The correction panel's file, then black and (point) white references as the program takes them.
-            Assert.Null(CamerasHelper.LoadWhiteRefFile(Fixture("white.xlsx")));
+            // The correction panel's file: a white panel of 0.95 at 400 nm falling to 0.89 at 1000 nm.
+            var panelFile = Path.Combine(Path.GetTempPath(), "panel-" + Guid.NewGuid().ToString("N") + ".csv");
+            File.WriteAllLines(panelFile, new[] { "400,0.95", "1000,0.89" });
+            Assert.Null(CamerasHelper.LoadWhiteRefFile(panelFile));
+            File.Delete(panelFile);
+            var wave = service.DataHandler.Spe.Hdr.WaveLength;
+            var panel = wave.Select(w => 0.95 - 0.06 * (w - 400) / 600).ToArray();
+
+            // Black with the shutter closed, as MainForm does it: the sensor's dark level, not the scene.
+            CamerasHelper.SetBlackCalibrationShutter(false);
             Grab(E_GrabType.BlackGrab);
+            CamerasHelper.SetBlackCalibrationShutter(true);
             Pump(CamerasHelper.SaveAllCalibrationDataAsync(true));
-            // White correction ▸ point checks the reflectance file first (it gives the coefficients).
+            float[] black;
+            using (var file = new CorrectionData(FileInfoHelper.GetBlackCorrectFileName(service.CameraInfo.InstrumentSN)))
+                black = file.GetLineData(0);
+            Assert.InRange(black.Max(), 0, 255 / 32);
+
+            // White correction ▸ point: the reflectance file gives the coefficients; the white point is picked on the capture.
             Assert.Null(PanTilt.Utils.ManagedSingleton<DataVerify>.Instance.CheckReflexCoefficient());
-            Grab(E_GrabType.White);
-            service.DataHandler.WhitePoint = new Point(3, 100);
+            var white = CaptureAndSelect(E_GrabType.White)[0];
+            service.DataHandler.WhitePoint = new Point(white.Coordinate[0], white.Coordinate[1]);
             Pump(CamerasHelper.SaveAllCalibrationDataAsync(false));
 
+            // At the white point the panel's reflectance, band by band.
             display.SelectedIndex = 1;
             Assert.Equal(E_SpecDisplayType.反射率, service.DisplaySetting.SpecDisplayType);
-            var series = Find<ChartControl>(chart).Series.ToList();
-            Assert.Equal(2, series.Count);
-            foreach (var (info, s) in infos.Zip(series, (i, s) => (i, s)))
+            for (int b = 0; b < wave.Length; b++)
+                Assert.InRange(white.RefData[b], panel[b] * 0.99, panel[b] * 1.01);
+
+            // A later capture: its curves come in reflectance.
+            var infos = CaptureAndSelect();
+            // Elsewhere panel × (raw − black) / (white − black), black at the point's sample; the rectangle's is the mean of its pixels'.
+            var spe = service.DataHandler.Spe;
+            int samples = spe.Samples;
+            double Reflectance(int x, int y, int b) => Math.Min(2, Math.Max(0, panel[b]
+                * (spe[new Point(x, y)][b] - black[b * samples + y]) / (white.Data[b] - black[b * samples + y])));
+            var (point, rect) = (infos[0], infos[1]);
+            int x0 = rect.Coordinate[0], y0 = rect.Coordinate[1], w = rect.Coordinate[2], h = rect.Coordinate[3];
+            for (int b = 0; b < wave.Length; b += 7)
             {
-                Assert.Equal(info.Data.Length, info.RefData.Length);
-                Assert.Equal(info.RefData.Select(v => Math.Round(v, 4)), Ys(s));
+                Assert.Equal(Reflectance(point.Coordinate[0], point.Coordinate[1], b), point.RefData[b], 1e-3);
+                Assert.Equal(Enumerable.Range(0, w * h).Average(i => Reflectance(x0 + i % w, y0 + i / w, b)), rect.RefData[b], 1e-3);
             }
+            Assert.True(point.RefData.Average() > 0.3);
+            var series = Find<ChartControl>(chart).Series.ToList();
+            Assert.Equal(infos.Select(i => i.RefData.Select(v => Math.Round(v, 4))), series.Select(Ys));
             // Back to raw signal shows the captured values again.
             display.SelectedIndex = 0;
             Assert.Equal(infos[0].Data.Select(v => Math.Round(v, 2)), Ys(Find<ChartControl>(chart).Series.First()));

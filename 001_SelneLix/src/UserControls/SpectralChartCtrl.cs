@@ -305,8 +305,12 @@ namespace SelneLix.UserControls
                         switch (whiteCorrectType)
                         {
                             case E_WhiteCorrectType.经验:
+                            case E_WhiteCorrectType.Line:
                                 {
-                                    (float[] lineK, float[] lineB) = Calculate.LinearEquationFromPoint(whiteCorrectionData, blackCorrectionData, samples, info.IsDeducteDarkCurrent);
+                                    // A line white gives each sample its own white; the point correction one white for all.
+                                    (float[] lineK, float[] lineB) = whiteCorrectType == E_WhiteCorrectType.Line
+                                        ? Calculate.LinearEquationFromLine(whiteCorrectionData, blackCorrectionData, info.IsDeducteDarkCurrent)
+                                        : Calculate.LinearEquationFromPoint(whiteCorrectionData, blackCorrectionData, samples, info.IsDeducteDarkCurrent);
 
                                     if (info.SelectionType == E_SelectionType.单线)
                                     {
@@ -394,8 +398,7 @@ namespace SelneLix.UserControls
                                 }
                                 break;
                             default:
-                                // Only the two handled correction types are valid. Any other value
-                                // aborts drawing this curve.
+                                // Any other value aborts drawing this curve.
                                 throw new Exception("Correct type error");
                         }
                     }

@@ -379,6 +379,17 @@ namespace SelneLix.ViewModels
             using var whiteCorrectionData = new CorrectionData(FileInfoHelper.GetWhiteCorrectFileName(service.CameraInfo.InstrumentSN));
             using var blackCorrectionData = new CorrectionData(FileInfoHelper.GetBlackCorrectFileName(service.CameraInfo.InstrumentSN));
 
+            // 光谱预处理：逐个样点的光谱，与原始数据相同（一行数据按波段存放）
+            void PreSpectraOfLine(float[] line)
+            {
+                for (int y = 0; y < samples; y++)
+                {
+                    var spectrum = ScalingHandler.PreSpectra(spectraOfLine.ToPoint(line, samples, bands, y), spectralSmoothing, spectralFeatureScaling, new int[] { windowsSize });
+                    for (int i = 0; i < bands; i++)
+                        line[i * samples + y] = spectrum[i];
+                }
+            }
+
             // 矫正类型兼容处理：取较低等级
             if (selectedWhiteCorrectType > (int)whiteCorrectionData.Header.Type)
             {
@@ -388,8 +399,12 @@ namespace SelneLix.ViewModels
             switch (correctType)
             {
                 case E_WhiteCorrectType.Pixel:
+                case E_WhiteCorrectType.Line:
                     // 逐点校正：预计算斜率/截距
-                    var (k, b) = Calculate.LinearEquationFromPoint(whiteCorrectionData, blackCorrectionData, samples, isDeductBlack, null);
+                    // A line white gives each sample its own white; the point correction one white for all.
+                    var (k, b) = correctType == E_WhiteCorrectType.Line
+                        ? Calculate.LinearEquationFromLine(whiteCorrectionData, blackCorrectionData, isDeductBlack, null)
+                        : Calculate.LinearEquationFromPoint(whiteCorrectionData, blackCorrectionData, samples, isDeductBlack, null);
                     service.DataHandler.Spe.SaveWithHandleFrame(
                         speFilePath,
                         hdrCloned,
@@ -398,7 +413,7 @@ namespace SelneLix.ViewModels
                             // 逐点反射率校正处理
                             var data = Numbers.ToFloat(frame, dataType);
                             data = spectraOfLine.ReflexCalibrationFromLine(data, k, b, samples, bands);
-                            data = ScalingHandler.PreSpectra(data, spectralSmoothing, spectralFeatureScaling, new int[] { windowsSize });
+                            PreSpectraOfLine(data);
                             return FloatConvertByte(data);
                         },
                         rect,
@@ -422,7 +437,7 @@ namespace SelneLix.ViewModels
                             // 逐面反射率校正处理
                             var data = Numbers.ToFloat(frame, dataType);
                             data = spectraOfLine.ReflexCalibrationFromLine(data, k, b, samples, bands);
-                            data = ScalingHandler.PreSpectra(data, spectralSmoothing, spectralFeatureScaling, new int[] { windowsSize });
+                            PreSpectraOfLine(data);
                             return FloatConvertByte(data);
                         },
                         rect,
@@ -432,8 +447,7 @@ namespace SelneLix.ViewModels
                         cts);
                     break;
                 default:
-                    // Only Pixel and Surface are handled; any other value reaching here, including
-                    // one lowered from the white file header, aborts the save.
+                    // Any other value aborts the save.
                     throw new Exception("Correct type error");
             }
         }
