@@ -233,7 +233,7 @@ namespace Tests.SelneLix
             ConnectCamera();
             string sn = service.CameraInfo.InstrumentSN;
             var panel = Field<CorrectionCtrl>(form, "correctionCtrl1");
-            // The simulated camera closes its own calibration shutter: no lens-cap prompt.
+            // The simulated Hikrobot camera reports a calibration shutter: no lens-cap prompt.
             RunJob("btnCorrectBlack_ItemClick");
             Assert.Empty(messages);
             Assert.Equal(CorrectionHeader.CorrectionDataType.BlackCorrection, Header(FileInfoHelper.GetBlackCorrectFileName(sn)).DataType);
