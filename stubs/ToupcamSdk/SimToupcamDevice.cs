@@ -124,13 +124,16 @@ namespace Cameras.Toupcam
 
         public int FinalHeight => (int)RoiH.Sum(h => h) / Binning;
 
+        /// <summary>The key of an I/O control in IoValues: its get and set types share one value.</summary>
+        public static (uint, int) IoKey(uint ioLineNumber, ToupcamExtern.eIoControType eType) => (ioLineNumber, ((int)eType - 1) / 2);
+
         /// <summary>
         /// The mechanical shutter is closed: option MECHANICALSHUTTER at 1, or I/O line 1 in user
-        /// output mode (3) with the user value 0. IoValues keys a control by (line, (type - 1) / 2).
+        /// output mode (3) with the user value 0.
         /// </summary>
         public bool ShutterClosed => Option(ToupcamExtern.eOPTION.OPTION_MECHANICALSHUTTER) == 1
-            || IoValues.TryGetValue((1, ((int)ToupcamExtern.eIoControType.IOCONTROLTYPE_SET_OUTPUTMODE - 1) / 2), out var mode) && mode == 3
-               && IoValues.TryGetValue((1, ((int)ToupcamExtern.eIoControType.IOCONTROLTYPE_SET_USERVALUE - 1) / 2), out var value) && value == 0;
+            || IoValues.TryGetValue(IoKey(1, ToupcamExtern.eIoControType.IOCONTROLTYPE_SET_OUTPUTMODE), out var mode) && mode == 3
+               && IoValues.TryGetValue(IoKey(1, ToupcamExtern.eIoControType.IOCONTROLTYPE_SET_USERVALUE), out var value) && value == 0;
 
         public double FrameRate => Math.Min(Option(ToupcamExtern.eOPTION.OPTION_PRECISE_FRAMERATE) / 10.0, 1e6 / Math.Max(1u, ExpoTime));
 

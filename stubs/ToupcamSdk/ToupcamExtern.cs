@@ -205,7 +205,7 @@ namespace Cameras.Toupcam
         public bool IoControl(uint ioLineNumber, eIoControType eType, int outVal)
         {
             if (!Alive || ((uint)eType & 1) != 0) return false;
-            lock (device.Sync) device.IoValues[(ioLineNumber, ((int)eType - 1) / 2)] = outVal;
+            lock (device.Sync) device.IoValues[SimToupcamDevice.IoKey(ioLineNumber, eType)] = outVal;
             return true;
         }
 
@@ -215,7 +215,7 @@ namespace Cameras.Toupcam
             if (!Alive) return false;
             lock (device.Sync)
             {
-                var key = (ioLineNumber, ((int)eType - 1) / 2);
+                var key = SimToupcamDevice.IoKey(ioLineNumber, eType);
                 if (((uint)eType & 1) == 0)
                 {
                     device.IoValues[key] = inVal;
