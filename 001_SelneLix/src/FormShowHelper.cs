@@ -112,51 +112,56 @@ namespace SelneLix
                 Thread.Sleep(10);
             }
             executing = true;
-
-            // The timer is created once and shared by every loading form. AutoReset is false, so
-            // each Start closes the form at most once.
-            if (timer == null)
+            try
             {
-                timer = new System.Timers.Timer
+                // The timer is created once and shared by every loading form. AutoReset is false, so
+                // each Start closes the form at most once.
+                if (timer == null)
                 {
-                    Enabled = false,
-                    Interval = 1000,
-                    AutoReset = false
-                };
-                timer.Elapsed += Timer_Elapsed;
-            }
-
-            // If a wait form is already visible, only its text is updated and the auto-close
-            // countdown restarts. A second form is not opened.
-            if (SplashScreenManager.Default?.IsSplashFormVisible ?? false)
-            {
-                timer.Stop();
-                if (!string.IsNullOrEmpty(caption.ToMultiLanguage()))
-                {
-                    SplashScreenManager.Default.SetWaitFormCaption(caption.ToMultiLanguage());
+                    timer = new System.Timers.Timer
+                    {
+                        Enabled = false,
+                        Interval = 1000,
+                        AutoReset = false
+                    };
+                    timer.Elapsed += Timer_Elapsed;
                 }
-                SplashScreenManager.Default.SetWaitFormDescription(description.ToMultiLanguage() ?? "加载中...".ToMultiLanguage());
-                // The timeout is in seconds, so the default of 60 gives an Interval of 60000 ms.
-                // Zero or a negative value makes the Interval setter throw.
-                timer.Interval = second * 1000;
-                timer.Start();
-            }
-            else
-            {
-                if (form == null)
+
+                // If a wait form is already visible, only its text is updated and the auto-close
+                // countdown restarts. A second form is not opened.
+                if (SplashScreenManager.Default?.IsSplashFormVisible ?? false)
                 {
-                    SplashScreenManager.ShowForm(typeof(WaitingForm), false, true);
-                    SplashScreenManager.ShowDefaultWaitForm(caption.ToMultiLanguage(), description.ToMultiLanguage() ?? "加载中...".ToMultiLanguage());
+                    timer.Stop();
+                    if (!string.IsNullOrEmpty(caption.ToMultiLanguage()))
+                    {
+                        SplashScreenManager.Default.SetWaitFormCaption(caption.ToMultiLanguage());
+                    }
+                    SplashScreenManager.Default.SetWaitFormDescription(description.ToMultiLanguage() ?? "加载中...".ToMultiLanguage());
+                    // The timeout is in seconds, so the default of 60 gives an Interval of 60000 ms.
+                    // Zero or a negative value makes the Interval setter throw.
+                    timer.Interval = second * 1000;
+                    timer.Start();
                 }
                 else
                 {
-                    SplashScreenManager.ShowForm(form, typeof(WaitingForm), false, true, true, locked ? ParentFormState.Locked : ParentFormState.UsualMode);
-                    SplashScreenManager.ShowDefaultWaitForm(form, false, true, caption.ToMultiLanguage(), description.ToMultiLanguage() ?? "加载中...".ToMultiLanguage());
+                    if (form == null)
+                    {
+                        SplashScreenManager.ShowForm(typeof(WaitingForm), false, true);
+                        SplashScreenManager.ShowDefaultWaitForm(caption.ToMultiLanguage(), description.ToMultiLanguage() ?? "加载中...".ToMultiLanguage());
+                    }
+                    else
+                    {
+                        SplashScreenManager.ShowForm(form, typeof(WaitingForm), false, true, true, locked ? ParentFormState.Locked : ParentFormState.UsualMode);
+                        SplashScreenManager.ShowDefaultWaitForm(form, false, true, caption.ToMultiLanguage(), description.ToMultiLanguage() ?? "加载中...".ToMultiLanguage());
+                    }
+                    timer.Interval = second * 1000;
+                    timer.Start();
                 }
-                timer.Interval = second * 1000;
-                timer.Start();
             }
-            executing = false;
+            finally
+            {
+                executing = false;
+            }
         }
 
         /// <summary>
@@ -170,15 +175,19 @@ namespace SelneLix
                 Thread.Sleep(10);
             }
             executing = true;
-
-            timer?.Stop();
-
-            if (SplashScreenManager.Default?.IsSplashFormVisible ?? false)
+            try
             {
-                SplashScreenManager.CloseForm();
-            }
+                timer?.Stop();
 
-            executing = false;
+                if (SplashScreenManager.Default?.IsSplashFormVisible ?? false)
+                {
+                    SplashScreenManager.CloseForm();
+                }
+            }
+            finally
+            {
+                executing = false;
+            }
         }
 
         private static void Timer_Elapsed(object sender, ElapsedEventArgs e)
