@@ -107,7 +107,7 @@ namespace SelneLix.UserControls
                                 if (text.Length > 1)
                                 {
                                     string[] texts = text[1].Split('&');
-                                    for (int i = 0; i < group.CustomHeaderButtons.Count; i++)
+                                    for (int i = 0; i < group.CustomHeaderButtons.Count && i < texts.Length; i++)
                                     {
                                         DevExpress.XtraEditors.ButtonsPanelControl.GroupBoxButton button = group.CustomHeaderButtons[i] as DevExpress.XtraEditors.ButtonsPanelControl.GroupBoxButton;
                                         if (button != null)
