@@ -302,15 +302,15 @@ namespace SelneLix.UserControls
                 return;
             if (IsHandleCreated)
             {
+                // Waits in 10 ms steps on the calling thread until the data handler's thread
+                // finishes, so the timer keeps refreshing the view until the last measured
+                // image is ready.
+                while (cameraService.DataHandler.IsThreadRunning)
+                {
+                    Thread.Sleep(10);
+                }
                 this.Invoke(new Action(() =>
                 {
-                    // Blocks the UI thread in 10 ms steps until the data handler's thread
-                    // finishes, so the timer keeps refreshing the view until the last measured
-                    // image is ready.
-                    while (cameraService.DataHandler.IsThreadRunning)
-                    {
-                        Thread.Sleep(10);
-                    }
                     timerPreview.Enabled = false;
                     // A grab shorter than one timer period would otherwise never be drawn.
                     imageViewTool.SetImage(cameraService.DataHandler.MeasuredImage);
@@ -392,6 +392,7 @@ namespace SelneLix.UserControls
         public void InitPreviewCamerasResolution(PreviewCameraService initService)
         {
             var resolutions = initService.Resolution;
+            int selectedIndex = initService.SelectedIndex;
             cboResolution.Properties.Items.Clear();
             foreach (var resolution in resolutions)
             {
@@ -400,7 +401,7 @@ namespace SelneLix.UserControls
                 cboResolution.Properties.Items.Add(combinedString);
             }
             // Restores the index stored on the service; it must lie within Resolution.
-            cboResolution.SelectedIndex = initService.SelectedIndex;
+            cboResolution.SelectedIndex = selectedIndex;
         }
 
         private void cboPreviewCameras_SelectedIndexChanged(object sender, EventArgs e)
