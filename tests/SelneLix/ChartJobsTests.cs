@@ -3,7 +3,6 @@ using BrireToCamModel.Enums;
 using BrireToCamModel.Settings;
 using DevExpress.XtraCharts;
 using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid;
 using FS2XCameras;
@@ -224,8 +223,8 @@ namespace Tests.SelneLix
             Assert.Equal("Leaf", chartControl.Series.Last().Name);
             grid.CurrentCell = grid.Rows[1].Cells[0];
             var picker = Find<GridControl>(chart).RepositoryItems.OfType<RepositoryItemColorPickEdit>().Single();
-            typeof(RepositoryItem).GetMethod("RaiseEditValueChanged", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(picker, new object[] { picker, new ChangingEventArgs(infos[1].Color, Color.Blue) });
+            var editor = (ColorPickEdit)Activator.CreateInstance(typeof(ColorPickEdit), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { picker }, null);
+            editor.EditValue = Color.Blue; // the cell's editor takes the picked colour, as the grid's colour dialog does
             Assert.Equal(Color.Blue, infos[1].Color);
             Assert.Equal(Color.Blue, chartControl.Series.Last().View.Color);
 

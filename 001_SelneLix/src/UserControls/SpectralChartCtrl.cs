@@ -279,10 +279,10 @@ namespace SelneLix.UserControls
                     //反射率计算
                     //特征白板计算处理
 
-                    CameraService service = CamerasHelper.CameraServiceSelected;
+                    CameraService service = CamerasHelper.CameraServices.Find(k => k.CameraInfo.InstrumentSN == info.InstrumentSN) ?? CamerasHelper.CameraServiceSelected;
                     float[] Coefficient = service.DataHandler.ReflexCoefficient;
 
-                    int IsCorrectionType = (int)CamerasHelper.CameraServiceSelected.CorrectSetting.WhiteCorrectType;
+                    int IsCorrectionType = (int)service.CorrectSetting.WhiteCorrectType;
                     int samples = service.DataHandler.Spe.Samples;
                     int bands = service.DataHandler.Spe.Bands;
                     int dataType = service.DataHandler.Spe.DataType;
@@ -296,7 +296,7 @@ namespace SelneLix.UserControls
                         // The correction type is capped at the type recorded in the white
                         // reference header, so the switch below never uses a method that the
                         // reference file was not made for.
-                        if ((int)CamerasHelper.CameraServiceSelected.CorrectSetting.WhiteCorrectType > (int)whiteCorrectionData.Header.Type)
+                        if ((int)service.CorrectSetting.WhiteCorrectType > (int)whiteCorrectionData.Header.Type)
                         {
                             IsCorrectionType = (int)whiteCorrectionData.Header.Type;
                         }
@@ -566,7 +566,7 @@ namespace SelneLix.UserControls
             {
                 return;
             }
-            info.Color = (Color)(e as DevExpress.XtraEditors.Controls.ChangingEventArgs).NewValue;
+            info.Color = ((ColorPickEdit)sender).Color;
 
             // Color is stored on the row before raising the event, because the handler copies
             // info.Color onto the matching series.

@@ -67,9 +67,8 @@ namespace DevExpress.XtraEditors
             OnValueStored(editValue);
             RefreshDisplay();
             ValueCommitted?.Invoke(this);
-            ChangingEventArgs changed = new ChangingEventArgs(old, editValue);
-            EditValueChanged?.Invoke(this, changed);
-            properties.RaiseEditValueChanged(this, changed);
+            EditValueChanged?.Invoke(this, EventArgs.Empty);
+            properties.RaiseEditValueChanged(this, EventArgs.Empty);
             OnEditValueChanged(old);
             return true;
         }

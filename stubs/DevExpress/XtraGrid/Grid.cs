@@ -296,8 +296,8 @@ namespace DevExpress.XtraGrid.Views.Grid
     /// show the column's value (or unbound value), passed through CustomColumnDisplayText and
     /// styled by RowCellStyle. A button column's caption comes from the button editor's
     /// CustomDrawButton as each cell is drawn; clicking it focuses the row and raises the editor's
-    /// Click. A colour column opens a colour dialog and raises the editor's EditValueChanged with
-    /// ChangingEventArgs. Edited text is written to the row object, then CellValueChanged follows.
+    /// Click. A colour column opens a colour dialog, and a ColorPickEdit holding the cell's colour
+    /// takes the choice and raises the editor's events. Edited text is written to the row object, then CellValueChanged follows.
     /// </summary>
     public class GridView : BaseView
     {
@@ -564,14 +564,13 @@ namespace DevExpress.XtraGrid.Views.Grid
                 {
                     return;
                 }
-                ChangingEventArgs changing = new ChangingEventArgs(old, dialog.Color);
-                colorEdit.RaiseEditValueChanging(colorEdit, changing);
-                if (changing.Cancel)
+                ColorPickEdit editor = new ColorPickEdit(colorEdit);
+                editor.LoadValue(old);
+                if (!editor.ChangeEditValue(dialog.Color, false))
                 {
                     return;
                 }
-                colorEdit.RaiseEditValueChanged(colorEdit, changing);
-                SetValue(column, row, changing.NewValue);
+                SetValue(column, row, editor.Color);
                 CellValueChanged?.Invoke(this, new CellValueChangedEventArgs(rowHandle, column));
                 if (rowHandle < attached.Rows.Count)
                 {
