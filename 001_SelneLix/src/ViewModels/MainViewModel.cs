@@ -21,8 +21,8 @@ namespace SelneLix.ViewModels
         public MainViewModel()
         {
             // PropertyChanged is still null when this constructor runs, so DataVerify receives
-            // null here, not a handler assigned later.
-            ManagedSingleton<DataVerify>.Instance.Init(PropertyChanged);
+            // a forwarder that reads the handler at the time of each notification.
+            ManagedSingleton<DataVerify>.Instance.Init((type, obj) => PropertyChanged?.Invoke(type, obj));
         }
 
         /// <summary>
