@@ -84,6 +84,16 @@ namespace Tests.SelneLix
             Assert.DoesNotContain(service, CamerasHelper.CameraServices);
             Assert.Empty(tiles);
             Assert.Null(CamerasHelper.CameraServiceSelected);
+
+            // Two cameras, then the first one loses its connection: it goes, the other stays.
+            var other = Rows(connect).Single(i => i.CameraInfo.SerialNumber == "BTT00001");
+            ClickRowButton(connect, service, DialogResult.None);
+            ClickRowButton(connect, other, DialogResult.None);
+            var listed = Rows(connect);
+            typeof(CameraService).GetMethod("Camera_ConnectionLost", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(service, null);
+            WaitUntil(() => Rows(connect) != listed && DevExpress.XtraSplashScreen.SplashScreenManager.Default == null); // the dialog searches again
+            Assert.DoesNotContain(service, CamerasHelper.CameraServices);
+            Assert.Contains(other, CamerasHelper.CameraServices);
         }
 
         [UiFact]

@@ -170,7 +170,7 @@ namespace SelneLix.Views
                         return;
                     }
                     //监听相机相关事件
-                    data.Camera.CameraClosed += Camera_CameraClosed;
+                    data.Camera.CameraClosed += () => Camera_CameraClosed(data);
                     data.Camera.CameraOpened += Camera_CameraOpened;
                     //打开相机
                     data.OpenCamera();
@@ -209,13 +209,13 @@ namespace SelneLix.Views
             }
         }
         //相机已关闭
-        private void Camera_CameraClosed()
+        private void Camera_CameraClosed(CameraService closedService)
         {
-            if (currentCameraService != null && !currentCameraService.Connected && !currentCameraService.IsRetain)
+            if (closedService != null && !closedService.Connected && !closedService.IsRetain)
             {
                 //移除相机并触发事件
-                CamerasHelper.CameraServices.Remove(currentCameraService);
-                CameraServiceChange(E_ServiceChangeType.Remove, currentCameraService);
+                CamerasHelper.CameraServices.Remove(closedService);
+                CameraServiceChange(E_ServiceChangeType.Remove, closedService);
                 gcColor.RefreshDataSource();
             }
             else
