@@ -52,9 +52,10 @@ namespace SelneLix.Views
                 WebAPI.HttpTool httpTool = new WebAPI.HttpTool();
                 httpTool.Download(version.download_url, _driverOption.LocalFileName, Web_DownloadProgressChanged, Web_DownloadFileCompleted);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                FormShowHelper.ShowErrorMessage(ex);
+                this.Close();
             }
         }
 
@@ -83,6 +84,15 @@ namespace SelneLix.Views
             {
                 this.Invoke((Action)(() =>
                 {
+                    if (e.Cancelled || e.Error != null)
+                    {
+                        if (e.Error != null)
+                        {
+                            FormShowHelper.ShowErrorMessage(e.Error);
+                        }
+                        this.Close();
+                        return;
+                    }
 
                     lblMessage.Text = "文件已下载".ToMultiLanguage();
                     hyperlinkLabelControl1.Visible = true;
