@@ -160,7 +160,8 @@ namespace Cameras.ZenlanoCameraLink.Expands
             // Setting Stopping first makes the notify handler skip new frames, so Copying can only
             // fall while the loop polls every 100 ms.
             Stopping = true;
-            while (Copying > 0) Thread.Sleep(100);
+            Thread.MemoryBarrier();
+            while (Volatile.Read(ref Copying) > 0) Thread.Sleep(100);
             Transfer?.Freeze();
             Stopping = false;
             return true;
@@ -184,11 +185,20 @@ namespace Cameras.ZenlanoCameraLink.Expands
         {
             try
             {
-                // Frames flagged as trash, or arriving while stopped or stopping, are dropped
-                // without calling the handler.
-                if (Buffer != null && Buffer.Initialized && Running && !Stopping && !e.Trash &&
-                    e.EventType == SapXferPair.XferEventType.EndOfFrameInterline)
-                    EndOfFrameHandler?.Invoke(ToBytes());
+                byte[] frame = null;
+                // Copying is raised before Stopping is read, so Stop cannot freeze between the
+                // check and the copy.
+                Interlocked.Increment(ref Copying);
+                try
+                {
+                    // Frames flagged as trash, or arriving while stopped or stopping, are dropped
+                    // without calling the handler.
+                    if (EndOfFrameHandler != null && Buffer != null && Buffer.Initialized && Running && !Volatile.Read(ref Stopping) && !e.Trash &&
+                        e.EventType == SapXferPair.XferEventType.EndOfFrameInterline)
+                        frame = ToBytes();
+                }
+                finally { Interlocked.Decrement(ref Copying); }
+                if (frame != null) EndOfFrameHandler?.Invoke(frame);
             }
             catch { }
         }
@@ -208,10 +218,10 @@ namespace Cameras.ZenlanoCameraLink.Expands
 
                 try
                 {
-                    Copying++;
+                    Interlocked.Increment(ref Copying);
                     Buffer.ReadRect(X, Y, Width, Height, ptr);
                 }
-                finally { Copying--; }
+                finally { Interlocked.Decrement(ref Copying); }
             }
             return data;
         }
