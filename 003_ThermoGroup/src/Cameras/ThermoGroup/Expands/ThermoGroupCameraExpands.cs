@@ -118,7 +118,7 @@ namespace Cameras.ThermoGroup.Expands
                 // A register value of 0 means no user rate is set, so the device maximum is used.
                 value = (int)(cAM_RET.intUserDefinedSensorRates == 0 ? (uint)max : cAM_RET.intUserDefinedSensorRates);
                 //采集速率最大计算
-                max = Math.Min((int)(max1 / value1), max);
+                max = value1 > 0 && !float.IsInfinity(value1) ? Math.Min((int)(max1 / value1), max) : max;
                 value = Math.Min(value, max);
                 return true;
             }
@@ -160,7 +160,7 @@ namespace Cameras.ThermoGroup.Expands
             {
                 // Strategy 1 means a user-defined integration time, which is the mode
                 // SetExposureTime selects.
-                value = cAM_RET.intIntegrationStrategy == 1 ? cAM_RET.fUserDefinedIntegration : Math.Min(1000000f / cAM_RET.intUserDefinedSensorRates, 0f);
+                value = cAM_RET.intIntegrationStrategy == 1 ? cAM_RET.fUserDefinedIntegration : Math.Max(1000000f / cAM_RET.intUserDefinedSensorRates, 0f);
                 return true;
             }
             return false;
