@@ -109,6 +109,11 @@ namespace Cameras.ThermoGroup
                         } while (ts.TotalSeconds > 0);
                     }
                 }
+
+                if (!camera.IsLinked())
+                {
+                    throw new Exception(ResultErrorMessage(EnumResultErrorCode.OPEN_CAMERA_FAIL));
+                }
             }
 
             // The offset and height are read before the window is set so that the current band
@@ -119,9 +124,9 @@ namespace Cameras.ThermoGroup
 
             camera.GetWidth(out var width, out var widthMax, out var widthMin, out var widthInc);
 
-            // The column offset is always 0 and the full width is used; heightMax sets the window
-            // height.
-            camera.SetWindowSize(0, offset, widthMax, heightMax);
+            // The column offset is always 0 and the full width is used; the current height sets the
+            // window height.
+            camera.SetWindowSize(0, offset, widthMax, height);
 
             // A default exposure of 5000 is applied on every open; failure to set it aborts the
             // open.
@@ -267,7 +272,7 @@ namespace Cameras.ThermoGroup
             {
                 // Changing the exposure also limits the maximum frame rate, so the frame-rate
                 // change is reported as well.
-                ParamChanged?.Invoke(EnumParamType.EXPOSUREMODE, EnumParamType.ACQUISITIONFRAMERATE);
+                ParamChanged?.Invoke(EnumParamType.EXPOSURETIME, EnumParamType.ACQUISITIONFRAMERATE);
             }
             return ret;
         }
