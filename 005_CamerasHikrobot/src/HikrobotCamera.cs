@@ -30,7 +30,7 @@ namespace Cameras.Hikrobot
         /// 异常回调函数
         /// <para>Exception callback function.</para>
         /// </summary>
-        private static HikrobotExtern.cbExceptiondelegate pCallBackFunc;
+        private HikrobotExtern.cbExceptiondelegate pCallBackFunc;
 
         /// <summary>
         /// 相机信息实例
@@ -714,7 +714,15 @@ namespace Cameras.Hikrobot
             // The wavelength block sits directly after the camera-info struct. The current info is
             // read back and written again ahead of it so the leading region is not overwritten
             // with anything else.
-            byte[] info = Tools.StructHelper.ToBytes(ReadMemoryByCameraInfo());
+            byte[] info = new byte[Marshal.SizeOf(default(Structs.StructCameraInfo))];
+            unsafe
+            {
+                fixed (byte* infoPtr = info)
+                {
+                    res = myCamera.MV_CC_ReadMemory_NET((IntPtr)infoPtr, 4 * 1024 * 1024, info.Length);
+                }
+            }
+            if (res != HikrobotExtern.MV_OK) return false;
             byte[] data = Tools.StructHelper.ToBytes(waveLength);
 
             byte[] writeData = new byte[info.Length + data.Length];
@@ -838,10 +846,10 @@ namespace Cameras.Hikrobot
                     IntPtr ptrDeviceInfo = Marshal.AllocHGlobal(Marshal.SizeOf(deviceInfo));
                     Marshal.StructureToPtr(deviceInfo, ptrDeviceInfo, false);
                     // The byte array is sized to the whole SpecialInfo union rather than to the
-                    // GigE struct, so the copied block has the length the native descriptor layout
-                    // expects.
+                    // GigE struct, so the block has the length the native descriptor layout
+                    // expects. Only the GigE struct's bytes are copied into it.
                     device.SpecialInfo.stGigEInfo = new byte[Marshal.SizeOf(device.SpecialInfo)];
-                    Marshal.Copy(ptrDeviceInfo, device.SpecialInfo.stGigEInfo, 0, Marshal.SizeOf(device.SpecialInfo));
+                    Marshal.Copy(ptrDeviceInfo, device.SpecialInfo.stGigEInfo, 0, Marshal.SizeOf(deviceInfo));
                     Marshal.FreeHGlobal(ptrDeviceInfo);
 
                     flag = myCamera.MV_CC_CreateDevice_NET(ref device);
@@ -915,7 +923,7 @@ namespace Cameras.Hikrobot
             myCamera.MV_CC_SetIntValue_NET("Height", height);
             myCamera.MV_CC_SetIntValue_NET("OffsetY", offsetY);
 
-            // pCallBackFunc is a static field so the delegate passed to native code stays
+            // pCallBackFunc is a field of this instance so the delegate passed to native code stays
             // referenced and is not collected while the device can still raise exceptions.
             myCamera.MV_CC_RegisterExceptionCallBack_NET(pCallBackFunc, IntPtr.Zero);
 
@@ -945,13 +953,13 @@ namespace Cameras.Hikrobot
         /// <inheritdoc/> 
         public override void StartGrab()
         {
-            // Both ring indices, the frame array and the SDK image buffer are reset before the
-            // open or grabbing check. Calling this while already grabbing still clears that state.
+            // Both ring indices, the frame array and the SDK image buffer are reset after the
+            // open or grabbing check. Calling this while already grabbing leaves that state alone.
+            if (!IsOpen || IsGrab) return;
             captureOffset = callbackOffset = 0;
             frames = new FrameData[cacheQuantity];
             ExitThread = false;
             myCamera.MV_CC_ClearImageBuffer_NET();
-            if (!IsOpen || IsGrab) return;
             // Wavelength data is loaded before the threads start, so frames delivered to consumers
             // already match the calibrated band layout.
             if (_inf?.ToCameraWaveLengthByFixedCount() > 0) GetWavelength();
