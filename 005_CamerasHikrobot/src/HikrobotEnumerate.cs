@@ -35,8 +35,10 @@ public class HikrobotEnumerate : Enumerate {
                 var gigeInfo = (HikrobotExtern.MV_GIGE_DEVICE_INFO)Marshal.PtrToStructure(ptrValue, typeof(HikrobotExtern.MV_GIGE_DEVICE_INFO));
                 var ipInfo = ipHandler.GetSysIPInfo(NetworkInterfaceType.Ethernet).Find(info =>
                     info.IPAddress.Exists(ip => ip == $"{(gigeInfo.nNetExport & 0xFF000000) >> 24}.{(gigeInfo.nNetExport & 0x00FF0000) >> 16}.{(gigeInfo.nNetExport & 0x0000FF00) >> 8}.{gigeInfo.nNetExport & 0x000000FF}"));
-                var subnetMask = BitConverter.ToUInt32(ipInfo.IPv4Mask[0].Split('.').Select(byte.Parse).Reverse().ToArray(), 0);
-                var gateway = BitConverter.ToUInt32(ipInfo.GatewayAddresses[0].Split('.').Select(byte.Parse).Reverse().ToArray(), 0);
+                var maskText = ipInfo?.IPv4Mask.FirstOrDefault();
+                var gatewayText = ipInfo?.GatewayAddresses.FirstOrDefault();
+                var subnetMask = maskText == null ? 0U : BitConverter.ToUInt32(maskText.Split('.').Select(byte.Parse).Reverse().ToArray(), 0);
+                var gateway = gatewayText == null ? 0U : BitConverter.ToUInt32(gatewayText.Split('.').Select(byte.Parse).Reverse().ToArray(), 0);
 
                 if (gigeInfo.chManufacturerName == "Hikrobot") {
                     cameras.Add(new HikrobotCameraInfo {
