@@ -798,6 +798,9 @@ namespace Cameras.Garlalin
             iRet = DllModule.INS_StartStreaming( cameraHandle, null, IntPtr.Zero );
             if ( 1 != iRet )
             {
+                ExitThread = true;
+                CallbackThread.Join();
+                CaptureThread.Join();
                 throw new Exception( ResultErrorMessage.Invoke( EnumResultErrorCode.CameraStart ) );
             }
             base.StartGrab();
