@@ -2,6 +2,7 @@ using Cameras.Garlalin.Entitys;
 using Cameras.Tools;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.NetworkInformation;
 using System.Runtime.InteropServices;
 
@@ -43,11 +44,11 @@ namespace Cameras.Garlalin
                         string localip = arr[2];
                         INS_GigeDeviceInfo? deviceInfo = dev?.DeviceInfo.ToGigeDeviceInfo();
                         // Find returns null when no Ethernet adapter carries that address, and the
-                        // member access below then throws into the catch.
+                        // host-side fields are then left unset.
                         SysIPInfo sysIpInfo = new IPHandler().GetSysIPInfo(NetworkInterfaceType.Ethernet).Find(x => x.IPAddress.Exists(n => n == localip));
 
-                        // Index 0 of each adapter list is used, so an adapter with no gateway
-                        // throws and the whole call returns null.
+                        // Index 0 of each adapter list is used; an adapter with no gateway
+                        // leaves the host gateway unset.
                         list.Add(new GarlalinCameraInfo()
                         {
                             ConnectionMethod = EnumConnectionMethod.Gigabit,
@@ -57,9 +58,9 @@ namespace Cameras.Garlalin
                             ModelName = dev?.ModelName,
                             GigE = new GigEInfo()
                             {
-                                SysIp = sysIpInfo.IPAddress[0],
-                                SysMask = sysIpInfo.IPv4Mask[0],
-                                SysGateway = sysIpInfo.GatewayAddresses[0],
+                                SysIp = sysIpInfo?.IPAddress[0],
+                                SysMask = sysIpInfo?.IPv4Mask[0],
+                                SysGateway = sysIpInfo?.GatewayAddresses.FirstOrDefault(),
                                 Ip = deviceInfo.Value.NetworkConfig.IP,
                                 Mask = deviceInfo.Value.NetworkConfig.SubnetMask,
                                 Gateway = deviceInfo.Value.NetworkConfig.Gateway,
