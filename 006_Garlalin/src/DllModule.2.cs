@@ -274,15 +274,31 @@ public struct INS_DeviceInfo
         public byte[] DeviceInfo;
         public INS_UsbDeviceInfo ToUsbDeviceInfo()
         {
-            // The array is not pinned here; the address is used right away, before the collector
-            // could move the array.
-            return (INS_UsbDeviceInfo)Marshal.PtrToStructure(Marshal.UnsafeAddrOfPinnedArrayElement(DeviceInfo, 0), typeof(INS_UsbDeviceInfo));
+            // The array is pinned while the structure is copied out of it, so the collector
+            // cannot move the array.
+            GCHandle handle = GCHandle.Alloc(DeviceInfo, GCHandleType.Pinned);
+            try
+            {
+                return (INS_UsbDeviceInfo)Marshal.PtrToStructure(handle.AddrOfPinnedObject(), typeof(INS_UsbDeviceInfo));
+            }
+            finally
+            {
+                handle.Free();
+            }
         }
 
         public INS_GigeDeviceInfo ToGigeDeviceInfo()
         {
             // Valid only when DeviceType is GigeDevice; otherwise the bytes decode as garbage.
-            return (INS_GigeDeviceInfo)Marshal.PtrToStructure(Marshal.UnsafeAddrOfPinnedArrayElement(DeviceInfo, 0), typeof(INS_GigeDeviceInfo));
+            GCHandle handle = GCHandle.Alloc(DeviceInfo, GCHandleType.Pinned);
+            try
+            {
+                return (INS_GigeDeviceInfo)Marshal.PtrToStructure(handle.AddrOfPinnedObject(), typeof(INS_GigeDeviceInfo));
+            }
+            finally
+            {
+                handle.Free();
+            }
         }
     };
 }
