@@ -165,6 +165,7 @@ class DllModule
     /// <param name="handle">[in]相机句柄</param>
     /// <returns>true:正在取流，false:已停止取流</returns>  
     [DllImport(DLLPATH)]
+    [return: MarshalAs(UnmanagedType.I1)]
     public static extern bool INS_IsStreaming(IntPtr handle);
 
     /// <summary>
