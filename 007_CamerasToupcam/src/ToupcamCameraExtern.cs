@@ -1440,11 +1440,10 @@ public class ToupcamCameraExtern
                 // the current bandwidth, giving the precise-frame-rate units per bandwidth
                 // percent. Example: max 600, min 200, bandwidth 100 gives (600+200)/(2*100) = 4. A
                 // request of 30 fps (300 units) then needs 300/4 = 75 percent.
-                var framespeed = (maxPreciseFrameRate + minPreciseFrameRate) / (2 * bandWidth);
+                var framespeed = (float) (maxPreciseFrameRate + minPreciseFrameRate) / (2 * bandWidth);
                 var num = frameRate * 10 / framespeed;
                 // Bandwidth is clamped to 1..100 percent. A zero bandwidth from the driver makes
-                // framespeed a division by zero, so this path relies on the driver never reporting
-                // zero.
+                // framespeed infinite, and the bandwidth is then set to 1 percent.
                 num = Math.Max(Math.Min(num, 100.0f), 1.0f);
                 toupcam.put_Option(ToupcamExtern.eOPTION.OPTION_BANDWIDTH, (int) num);
                 toupcam.put_Option(ToupcamExtern.eOPTION.OPTION_PRECISE_FRAMERATE, (int) (frameRate * 10));
@@ -1612,7 +1611,7 @@ public class ToupcamCameraExtern
         // full covering height is used.
         if (_inf?.ToCameraWaveLengthByFixedCount() > 0)
         {
-            h = hSensor;
+            h = modelOption.SingleRoiCoordinatePolicy == ToupcamRoiCoordinatePolicy.NativeRoiN ? hSensor : hSensor / vb;
         }
         var roiPolicy = modelOption.SingleRoiCoordinatePolicy;
         switch (roiPolicy)
@@ -1780,9 +1779,11 @@ public class ToupcamCameraExtern
                 case 0:
                     gain = 0;
                     break;
-                // On two-level cameras, driver values 1 and 2 are both shown as 1.
+                // On two-level cameras, driver values 1 and 2 are both shown as 1. With the extra
+                // bit there are three levels, and driver 1 is the user's 2, as SetConversionGain
+                // writes it.
                 case 1:
-                    gain = 1;
+                    gain = (_inf.CameraFlag & 0x100000000000000UL) == 0x100000000000000UL ? 2 : 1;
                     break;
                 case 2:
                     gain = 1;
