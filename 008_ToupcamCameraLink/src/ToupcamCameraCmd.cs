@@ -607,6 +607,7 @@ internal class ToupcamCameraCmd : IDisposable
         CamL_GetRoi(handle_, out xOffset, out yOffset, out width, out height);
     }
     [DllImport(dll, EntryPoint = "CamL_IsSupportRoiN", CallingConvention = CallingConvention.Cdecl, ExactSpelling = true)]
+    [return: MarshalAs(UnmanagedType.I1)]
     private static extern bool CamL_IsSupportRoiN(SafeCamLHandle h);
     public bool IsSupportRoiN
     {
