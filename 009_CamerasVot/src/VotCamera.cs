@@ -117,7 +117,8 @@ namespace Cameras.Vot
         private bool CaptureCallback(IntPtr pData, IntPtr pInfo, IntPtr userData)
         {
             var imageInfo = Marshal.PtrToStructure<VotCameraSdk.CallbackImageInfo>(pInfo);
-            if (pData != IntPtr.Zero)
+            // When the ring is full the new frame is dropped so that unread slots are kept.
+            if (pData != IntPtr.Zero && (captureOffset + 1) % cacheQuantity != callbackOffset)
             {
                 frames[captureOffset] = new FrameData
                 {
