@@ -302,6 +302,9 @@ namespace Cameras.Vot.Expands
             if (VotCameraSdk.VotIr_GetNewArray(_device))
             {
                 var correction = 1;
+                if (!GetSize(out _width, out _height)) return false;
+                width = _width;
+                height = _height;
                 ushortBuffer = new ushort[width * height];
                 return VotCameraSdk.VotIr_GetDigitArray(_device, ushortBuffer, ref correction);
             }
@@ -570,8 +573,8 @@ namespace Cameras.Vot.Expands
             };
             if (!_device.IsValid) return false;
             var values = new int[8];
-            // The byte count starts at 0 here, unlike the other getters, which start at 32.
-            var numBytesFilled = 0;
+            // The byte count starts at 32, the size of the 8-int buffer, like the other getters.
+            var numBytesFilled = 32;
             var ret = VotCameraSdk.VotIr_GetTriggerMode(_device, values, ref numBytesFilled);
             if (values[0] == 0)
             {
