@@ -83,7 +83,7 @@ namespace MileVo
                 else
                 {
                     // 使用 Ping 命令来检查网络连通性
-                    Uri objUri = new Uri(strIpOrDName);
+                    string strTarget = Uri.TryCreate(strIpOrDName, UriKind.Absolute, out Uri objUri) ? objUri.Authority : strIpOrDName;
                     Ping myPing = new Ping();
                     PingOptions options = new PingOptions();
                     options.DontFragment = true;
@@ -92,7 +92,7 @@ namespace MileVo
                     // With a 120 ms limit, a reachable host whose round trip exceeds it is
                     // reported as unreachable.
                     int timeout = 120; // Timeout 时间，单位：毫秒
-                    PingReply reply = myPing.Send(objUri.Authority, timeout, buffer, options);
+                    PingReply reply = myPing.Send(strTarget, timeout, buffer, options);
                     return (reply.Status == IPStatus.Success);
                 }
             }
