@@ -69,13 +69,14 @@ namespace BrireToCamModel.Entitys
                         // scaled as if it were 12-bit.
                         case EnumPixelFormat.Mono10:
                         case EnumPixelFormat.Mono12:
-                        case EnumPixelFormat.Mono14:
                             return 4096;
+                        case EnumPixelFormat.Mono14:
+                            return 16384;
                         case EnumPixelFormat.Mono16:
                             // 65535 is the largest value a ushort can hold; 65536 would not fit.
                             return 65535;
                         default:
-                            // Any format not listed, Mono14 excepted, falls back to 16384, the
+                            // Any format not listed falls back to 16384, the
                             // 14-bit range.
                             return 16384;
                     }
