@@ -91,6 +91,7 @@ namespace Tests.Hyperspectral
             Assert.Equal(new[] { 0, 127, 255, 255 }, new[] { gray.GetPixel(0, 0).R, gray.GetPixel(1, 0).G, gray.GetPixel(0, 1).B, gray.GetPixel(1, 1).R }.Select(v => (int)v));
             var heat = new[] { 0f, 1f }.ToHeatMap(2, 1, v => v > 0.5f ? ((byte)0, (byte)255, (byte)0) : ((byte)255, (byte)0, (byte)255));
             Assert.Equal((Color.Magenta.ToArgb(), Color.Lime.ToArgb()), (heat.GetPixel(0, 0).ToArgb(), heat.GetPixel(1, 0).ToArgb()));
+            Assert.Equal(Color.Blue.ToArgb(), new[] { 0f }.ToHeatMap(1, 1, v => ((byte)255, (byte)0, (byte)0)).GetPixel(0, 0).ToArgb()); // blue, green, red
         }
 
         [Fact]

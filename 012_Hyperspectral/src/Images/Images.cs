@@ -354,9 +354,9 @@ namespace Hyperspectral.Images
                     byte g = color.Item2;
                     byte r = color.Item3;
 
-                    (imgPtr + y * bitmapData.Stride)[x * 3] = r;
+                    (imgPtr + y * bitmapData.Stride)[x * 3] = b;
                     (imgPtr + y * bitmapData.Stride + x * 3)[1] = g;
-                    (imgPtr + y * bitmapData.Stride + x * 3)[2] = b;
+                    (imgPtr + y * bitmapData.Stride + x * 3)[2] = r;
                 }
             }
             );
@@ -393,10 +393,10 @@ namespace Hyperspectral.Images
                     byte b = color.B;
                     byte g = color.G;
                     byte r = color.R;
-                    // Byte order here is R, G, B, the reverse of the tuple's B, G, R.
-                    bgrData[id * 3] = r;
+                    // Byte order here is B, G, R, the same as the tuple's B, G, R.
+                    bgrData[id * 3] = b;
                     bgrData[id * 3 + 1] = g;
-                    bgrData[id * 3 + 2] = b;
+                    bgrData[id * 3 + 2] = r;
                 }
             }
             );
