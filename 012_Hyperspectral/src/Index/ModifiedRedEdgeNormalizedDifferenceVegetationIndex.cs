@@ -12,7 +12,7 @@ namespace Hyperspectral.Index
         {
             return new List<IndexParam>()
             {
-                new IndexParam { Name = "R455",Value = 455f,DescriptionZH = "455nm附近波长",DescriptionEN="Reflectance at 455m" },
+                new IndexParam { Name = "R445",Value = 445f,DescriptionZH = "445nm附近波长",DescriptionEN="Reflectance at 445nm" },
                 new IndexParam { Name = "R705",Value = 705f,DescriptionZH = "705nm附近波长",DescriptionEN="Reflectance at 705m" },
                 new IndexParam { Name = "R750",Value = 750f,DescriptionZH = "750nm附近波长",DescriptionEN="Reflectance at 750nm" }
             };
@@ -21,11 +21,11 @@ namespace Hyperspectral.Index
         /// <summary>
         /// Callers pass the bands in ascending wavelength, the same order as GetIndexParams.
         /// </summary>
-        public float Calculate(float r455, float r705, float r750)
+        public float Calculate(float r445, float r705, float r750)
         {
-            // The denominator is zero when r750 + r705 equals twice r455, and the result is then
-            // Infinity or NaN. Example: r455 0.05, r705 0.2, r750 0.5 gives 0.3 / 0.6 = 0.5.
-            return (r750 - r705) / (r750 + r705 - 2 * r455);
+            // The denominator is zero when r750 + r705 equals twice r445, and the result is then
+            // Infinity or NaN. Example: r445 0.05, r705 0.2, r750 0.5 gives 0.3 / 0.6 = 0.5.
+            return (r750 - r705) / (r750 + r705 - 2 * r445);
         }
 
 
