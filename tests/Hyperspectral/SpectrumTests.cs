@@ -31,7 +31,7 @@ namespace Tests.Hyperspectral
         [InlineData("FraunhoferLineDiscriminationIndex", 0.51145)]
         [InlineData("ModifiedRedEdgeNormalizedDifferenceVegetationIndex", 0.38513)]
         [InlineData("ModifiedRedEdgeRatioVegetationIndex", 2.25271)]
-        [InlineData("ModifiedSimpleVegetationIndex", 0.79136)]
+        [InlineData("ModifiedSimpleVegetationIndex", 1.44867)]
         [InlineData("ModifiedSoilAdjustedVegetationIndex", 0.53999)]
         [InlineData("MoistureStressIndex", 0.61809)]
         [InlineData("NormalizedDifferenceInfraredIndex", 0.26151)]

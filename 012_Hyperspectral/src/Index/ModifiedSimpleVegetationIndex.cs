@@ -23,10 +23,10 @@ namespace Hyperspectral.Index
         /// </summary>
         public float Calculate(float nir,float red)
         {
-            // Here q = nir/red. When q < 1 the root is taken of a negative number, so the result
-            // is NaN. For q ≥ 1 the result stays in [0, 1). With red = 0, q is Infinity and
-            // Infinity/Infinity gives NaN. Example: q = 3 gives sqrt(2/4) ≈ 0.707.
-            return (float)(Math.Sqrt((nir / red - 1f) / (nir / red + 1f)));
+            // Here q = nir/red. When q < 1 the result
+            // is negative. For q ≥ 1 the result is non-negative. With red = 0, q is Infinity and
+            // Infinity/Infinity gives NaN. Example: q = 3 gives 2/sqrt(4) = 1.
+            return (float)((nir / red - 1f) / Math.Sqrt(nir / red + 1f));
         }
 
         public override string DescriptionEN()
