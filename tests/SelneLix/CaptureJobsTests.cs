@@ -420,6 +420,7 @@ namespace Tests.SelneLix
             // Scaled data is saved as floats.
             var raw = HDR.FromFile(project + "_BTT00001.hdr");
             Assert.Equal(4, raw.DataType);
+            Assert.Equal(EnumMeasureMethod.Push, raw.GrabMethod);
             Assert.Equal(service.DataHandler.Spe.Lines, raw.Lines);
             Assert.Equal(dir, GlobalSettings.UserInfo.LastSavePath);
 

@@ -314,8 +314,7 @@ namespace Hyperspectral.SpectralFile
 
         /// <summary>
         /// A deep copy made by writing the header to text and parsing it again, so only fields that
-        /// survive a text round trip are copied. GrabMethod is written to text but never read back,
-        /// so the clone always has it as null.
+        /// survive a text round trip are copied.
         /// </summary>
         public HDR Clone()
         {
@@ -541,6 +540,14 @@ namespace Hyperspectral.SpectralFile
                             }
                         }
                         continue;
+                    case "grab method":
+                        {
+                            if (Enum.TryParse<EnumMeasureMethod>(value.ToString(), out EnumMeasureMethod result))
+                            {
+                                hdr.GrabMethod = result;
+                            }
+                        }
+                        continue;
                     case "irradiance calibration":
                         {
                             if (bool.TryParse(value, out bool result))
@@ -757,8 +764,7 @@ namespace Hyperspectral.SpectralFile
             AppendNullableField(sb, "lens adjust mode", hdr.LensAdjustMode);
             AppendNullableField(sb, "ref adjust", hdr.RefAdjust);
             AppendNullableField(sb, "ref adjust mode", hdr.RefAdjustMode);
-            // grab method is written here, but FromText has no case for it. On reload the line
-            // lands in UnknownFields, and GrabMethod stays null.
+            // grab method is written here and read back by FromText.
             AppendNullableField(sb, "grab method", hdr.GrabMethod);
             AppendNullableField(sb, "flight height", hdr.FlightHeight);
             AppendNullableField(sb, "pixel size", hdr.PixelSize);
