@@ -106,7 +106,7 @@ namespace Hyperspectral.SpectralFile
         {
             Irradiance irradiance = new Irradiance();
 
-            IEnumerable<string> lines = text.Split(new string[] { "\n", "\n\r" }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.TrimEnd('\r'));
+            IEnumerable<string> lines = text.Split(new string[] { "\n", "\n\r" }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.TrimEnd('\r')).Where(x => x.Length > 0);
             // At least one header row and one data row are required. Empty lines are removed
             // before this count is taken.
             if (lines.Count() < 2)
