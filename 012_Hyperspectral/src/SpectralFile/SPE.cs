@@ -92,7 +92,7 @@ namespace Hyperspectral.SpectralFile
                 // land inside that folder.
                 cacheFileName = CachePath + mapName + ".spe";
                 isFileCache = true;
-                Raw = MemoryMappedFile.CreateFromFile(cacheFileName, FileMode.Create, mapName, hdr.Size);
+                Raw = MemoryMappedFile.CreateFromFile(cacheFileName, FileMode.Create, RuntimeInformation.IsOSPlatform(OSPlatform.Linux) ? null : mapName, hdr.Size);
                 // The fallback cache file is deleted by Dispose, which is also hooked to process
                 // exit so the temporary file does not outlive the process.
                 AppDomain.CurrentDomain.ProcessExit += (s, e) =>
@@ -943,7 +943,7 @@ namespace Hyperspectral.SpectralFile
             if (x < 0 || y < 0 || width <= 0 || height <= 0)
                 throw new InvalidArgumentsException();
             // Clips the region to the cube; lines are written back in full, so samples outside the
-            // region are written as zero.
+            // region keep their original values.
             int calcWidth = Math.Min(width, Lines - x),
                 calcHeight = Math.Min(height, Samples - y);
             int count = 0, sum = calcWidth * calcHeight;
@@ -958,7 +958,7 @@ namespace Hyperspectral.SpectralFile
                 {
                     int realX = x + _x; // 实际的x坐标
                     var oldData = Numbers.ToFloat(this[realX], Hdr.DataType); //这一行的数据已经被改变的数据
-                    var newData = new float[oldData.Length];
+                    var newData = (float[])oldData.Clone();
                     for (int _y = 0; _y < calcHeight; _y++)
                     {
 
@@ -1050,8 +1050,9 @@ namespace Hyperspectral.SpectralFile
                     }
                     count++;
                     // Parallel.For runs over calcWidth lines but the line index advances by step,
-                    // so a step above 1 can reach lines past the clipped width.
+                    // so indexes past the clipped width are skipped.
                     int realX = x + _x * step; // 实际的x坐标
+                    if (realX >= x + calcWidth) return;
                     var viewStream = Raw.CreateViewStream((long)realX * SizeOfLine, SizeOfLine);
                     byte* pline = null;
                     viewStream.SafeMemoryMappedViewHandle.AcquirePointer(ref pline);
@@ -1363,7 +1364,7 @@ namespace Hyperspectral.SpectralFile
             string hdrFilename = $"{filename}.hdr";
             string speFilename = $"{filename}.spe";
             File.Delete(speFilename);
-            var nRaw = MemoryMappedFile.CreateFromFile(speFilename, FileMode.Create, "tmp", hdr.Size);
+            var nRaw = MemoryMappedFile.CreateFromFile(speFilename, FileMode.Create, RuntimeInformation.IsOSPlatform(OSPlatform.Linux) ? null : "tmp", hdr.Size);
             int finish = 0;
             ParallelOptions option = new ParallelOptions();
             if (cts != null)
@@ -1372,9 +1373,9 @@ namespace Hyperspectral.SpectralFile
             }
             try
             {
-                // Iterates over hdr.Lines and reads line x + rect.X, so hdr.Lines above rect.Width
-                // reads beyond the rectangle.
-                Parallel.For(0, hdr.Lines, option, x =>
+                // Iterates over the rectangle's lines and reads line x + rect.X; output lines past
+                // rect.Width are left empty.
+                Parallel.For(0, rect.Width, option, x =>
                 {
                     var viewStream = Raw.CreateViewStream((long)(x + rect.X) * SizeOfLine, SizeOfLine);
                     byte* pline = null;
@@ -1450,7 +1451,7 @@ namespace Hyperspectral.SpectralFile
             string speFilename = $"{filename}.spe";
 
             File.Delete(speFilename);
-            var nRaw = MemoryMappedFile.CreateFromFile(speFilename, FileMode.Create, "tmp", hdr.Size);
+            var nRaw = MemoryMappedFile.CreateFromFile(speFilename, FileMode.Create, RuntimeInformation.IsOSPlatform(OSPlatform.Linux) ? null : "tmp", hdr.Size);
             int finish = 0;
             // Parallelism is capped at three workers for this save.
             ParallelOptions option = new ParallelOptions
