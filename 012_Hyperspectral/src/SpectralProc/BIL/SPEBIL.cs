@@ -547,12 +547,26 @@ namespace Hyperspectral.SpectralProc.BIL
                         highi--;
                     }
 
-                    // For an odd line count the middle line is copied unchanged here and never
-                    // gets its samples reversed.
+                    // For an odd line count the middle line stays in place and only gets its
+                    // samples reversed within each band.
                     if (speRot180.Lines % 2 != 0)
                     {
                         var lineIndex = speRot180.Lines / 2;
-                        speRot180[lineIndex] = spe[lineIndex];
+                        var midlineData = spe[lineIndex];
+                        for (var b = 0; b < spe.Bands; b++)
+                        {
+                            for (int lows = 0, highs = spe.Samples - 1; lows < highs; lows++, highs--)
+                            {
+                                var lowSampleOffset = (lows + b * spe.Samples) * spe.SizeOfBand;
+                                var highSampleOffset = (highs + b * spe.Samples) * spe.SizeOfBand;
+                                for (var k = 0; k < spe.SizeOfBand; k++)
+                                {
+                                    (midlineData[highSampleOffset + k], midlineData[lowSampleOffset + k]) =
+                                        (midlineData[lowSampleOffset + k], midlineData[highSampleOffset + k]);
+                                }
+                            }
+                        }
+                        speRot180[lineIndex] = midlineData;
                     }
 
                     return speRot180;
@@ -577,8 +591,8 @@ namespace Hyperspectral.SpectralProc.BIL
         public override Matrix<float> GetCovarianceMatrix(SPE spe, int[] supportBands = null,
             Action<float> onProgress = null, CancellationTokenSource cts = null, Action cancel = null)
         {
-            // The matrix is sized by spe.Bands even when supportBands picks fewer bands.
-            var incCov = new IncrementalCovarianceMatrix(spe.Bands);
+            // The matrix is sized by the number of bands actually fed in.
+            var incCov = new IncrementalCovarianceMatrix(supportBands?.Length ?? spe.Bands);
             var dataQueue = new ConcurrentQueue<float[]>();
             var threadRunning = true;
             var updateThread = new Thread(() =>
