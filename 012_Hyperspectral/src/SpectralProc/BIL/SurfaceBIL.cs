@@ -53,8 +53,8 @@ namespace Hyperspectral.SpectralProc.BIL
             // centre is a different cluster.
             var result = new byte[width * height];
             var startClustersValues = new System.Collections.Generic.List<float[]>();
-            // Reference spectra are read once, before the loop, from the starting points; later
-            // updates to startClusters move the points but never refresh these spectra.
+            // Reference spectra are read before the loop from the starting points, and read again
+            // from the moved points after each centre update.
             spe.For(startClusters, (clusterX, clusterY, values) =>
             {
                 if (supportBands == null)
@@ -143,6 +143,9 @@ namespace Hyperspectral.SpectralProc.BIL
                         startClusters[cluster] = new Point((int)newX, (int)newY);
                     }
                 }
+                startClustersValues.Clear();
+                spe.For(startClusters, (clusterX, clusterY, values) =>
+                    startClustersValues.Add(supportBands == null ? values : supportBands.Select(band => values[band]).ToArray()));
                 progress?.Invoke(iterition, iterations, 1f, false);
             }
             progress?.Invoke(iterations, iterations, 1, true);
@@ -292,6 +295,9 @@ namespace Hyperspectral.SpectralProc.BIL
                         startClusters[cluster] = new Point((int)newX, (int)newY);
                     }
                 }
+                startClustersValues.Clear();
+                spe.For(startClusters, (clusterX, clusterY, values) =>
+                    startClustersValues.Add(supportBands == null ? values : supportBands.Select(band => values[band]).ToArray()));
                 progress?.Invoke(iterition, iterations, 1f, false);
             }
             progress?.Invoke(iterations, iterations, 1, true);
@@ -416,9 +422,9 @@ namespace Hyperspectral.SpectralProc.BIL
             SPE spe, int x, int y, int width, int height, int[] supportBands = null,
             Action<float> onProgress = null, CancellationTokenSource cts = null, Action cancel = null)
         {
-            // The size comes from spe.Bands, even when supportBands narrows the spectra that are
-            // queued.
-            var incCov = new Tools.IncrementalCovarianceMatrix(spe.Bands);
+            // The size comes from supportBands when given, else spe.Bands, matching the spectra that
+            // are queued.
+            var incCov = new Tools.IncrementalCovarianceMatrix(supportBands?.Length ?? spe.Bands);
 
             // 增量更新的消费者线程
             // 使用队列来分离IO/解压(生产者)和数学计算(消费者)
