@@ -120,7 +120,7 @@ namespace Tests.Hyperspectral
             Assert.Equal(2, Calculate.EuclideanDistance(a, c), 5);
             Assert.Equal(2, Calculate.MahalanobisDistance(a, c, MathNet.Numerics.LinearAlgebra.Matrix<float>.Build.DenseIdentity(3)), 5);
             Assert.Equal(new[] { 1f, -1f }, new[] { Calculate.PearsonCorrelation(a, new[] { 2f, 4, 6 }), Calculate.PearsonCorrelation(a, new[] { 3f, 2, 1 }) });
-            Assert.Equal(2 * Math.Log(2), Calculate.SpectralInfomationDivergence(new[] { 1f, 2 }, new[] { 2f, 1 }), 5);
+            Assert.Equal(2 * Math.Log(2) / 3, Calculate.SpectralInfomationDivergence(new[] { 1f, 2 }, new[] { 2f, 1 }), 5);
             Assert.Equal(0, Calculate.SpectralInfomationDivergence(a, a));
             Assert.Equal(1, Calculate.MaximumLikelihoodEstimation(a, a));
         }

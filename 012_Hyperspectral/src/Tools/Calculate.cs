@@ -446,8 +446,6 @@ namespace Hyperspectral.Tools
                 throw new ArgumentException("Input spectrum must have same length");
             }
 
-            var diff = Enumerable.Range(0, spectrum.Length).Select(x => spectrum[x] - _spectrum[x]).ToArray();
-
             var arr = new float[2, spectrum.Length];
             for (int i = 0; i < spectrum.Length; i++)
             {
@@ -458,21 +456,7 @@ namespace Hyperspectral.Tools
             // covariance is Length x Length.
             var covMat = CovarianceMatrix2(arr);
 
-            float[,] matrixMatrix = new float[covMat.GetLength(0), diff.Count()];
-            for (int i = 0; i < covMat.GetLength(0); i++)
-            {
-                for (int j = 0; j < diff.Length; j++)
-                {
-                    for (int k = 0; k < covMat.GetLength(1); k++)
-                    {
-                        matrixMatrix[i, j] += covMat[i, k] * diff[j];
-                    }
-                }
-            }
-
-            // Sums diff[x] weighted by the diagonal of matrixMatrix.
-            var value = Enumerable.Range(0, diff.Length).Sum(x => diff[x] * matrixMatrix[x, x]);
-            return value;
+            return MahalanobisDistance(spectrum, _spectrum, DenseMatrix.OfArray(covMat));
         }
 
         /// <summary>
@@ -634,7 +618,9 @@ namespace Hyperspectral.Tools
 
             // Every value must be positive in both spectra. A zero makes the log or ratio infinite
             // or NaN. Identical spectra give 0.
-            var r = Enumerable.Range(0, spectrum.Length).Sum(i => spectrum[i] * Math.Log(spectrum[i] / _spectrum[i]) + _spectrum[i] * Math.Log(_spectrum[i] / spectrum[i]));
+            var sp = spectrum.Sum();
+            var sq = _spectrum.Sum();
+            var r = Enumerable.Range(0, spectrum.Length).Sum(i => { var p = spectrum[i] / sp; var q = _spectrum[i] / sq; return p * Math.Log(p / q) + q * Math.Log(q / p); });
             return (float)r;
         }
 
@@ -870,6 +856,7 @@ namespace Hyperspectral.Tools
 
                 // The first bracketing pair wins when a request equals a shared key. Both
                 // neighbours give the same value there.
+                if (x1 == x2) { res[i] = waveLength[x1]; continue; }
                 var polynomialCoefficients = PolynomialFitter.Fit(new double[] { x1, x2 }, new double[] { waveLength[x1], waveLength[x2] }, 1);
                 res[i] = (float)PolynomialFitter.Predict(polynomialCoefficients, _r);
             }
