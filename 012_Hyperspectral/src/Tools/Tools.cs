@@ -210,9 +210,9 @@ namespace Hyperspectral.Tools
                     if(list.Count>0)
                     {
                         // 求平均值，获得新的几何中心
-                        int x = list.Sum(v => v.Point.X);
-                        int y = list.Sum(v => v.Point.Y);
-                        centroids[j] = new System.Drawing.Point(x / list.Count, y / list.Count);
+                        long x = list.Sum(v => (long)v.Point.X);
+                        long y = list.Sum(v => (long)v.Point.Y);
+                        centroids[j] = new System.Drawing.Point((int)(x / list.Count), (int)(y / list.Count));
                     }
                 }
             }
@@ -231,7 +231,7 @@ namespace Hyperspectral.Tools
             List<System.Drawing.Point> centroids = new List<System.Drawing.Point>();
             for (int i = 0; i < count; i++)
             {
-                var d = (float)(i + 1) / (count + 1) * count;
+                var d = (float)(i + 1) / (count + 1) * points.Count;
 
                 centroids.Add(points[(int)(d)]);
             }
@@ -355,7 +355,7 @@ namespace Hyperspectral.Tools
                             int value_sample = Convert.ToInt32(j * ratio_samples);
                             value_sample = value_sample > max ? max : value_sample;
                             var current = *(ptr1 + j + i * samples);
-                            *(ptr1 + j + i * samples) = (byte)(current * value[value_sample]);
+                            *(ptr1 + j + i * samples) = (byte)Math.Max(0f, Math.Min(255f, current * value[value_sample]));
                         }
                     }
                 }
@@ -388,7 +388,7 @@ namespace Hyperspectral.Tools
                             int value_sample = Convert.ToInt32(j * ratio_samples);
                             value_sample = value_sample > max ? max : value_sample;
                             var current = *((ushort*)ptr1 + j + i * samples);
-                            *((ushort*)ptr1 + j + i * samples) = (ushort)(current * value[value_sample]);
+                            *((ushort*)ptr1 + j + i * samples) = (ushort)Math.Max(0f, Math.Min(65535f, current * value[value_sample]));
                         }
                     }
                 }
