@@ -136,12 +136,10 @@ namespace SelneLix.Views
                                 if (its.Length > 1)
                                 {
                                     string[] tooltips = its[1].Split('&');
-                                    // Here the loop runs over the buttons, not the segments, so
-                                    // the entry must supply at least one segment per header
-                                    // button. The segment becomes the button's Caption, not its
-                                    // tooltip. With two buttons, "Title|Add&Remove" gives captions
-                                    // Add and Remove.
-                                    for (int i = 0; i < gp.CustomHeaderButtons.Count; ++i)
+                                    // A header button without a segment keeps its caption. The
+                                    // segment becomes the button's Caption, not its tooltip. With
+                                    // two buttons, "Title|Add&Remove" gives captions Add and Remove.
+                                    for (int i = 0; i < gp.CustomHeaderButtons.Count && i < tooltips.Length; ++i)
                                     {
                                         GroupBoxButton btn = gp.CustomHeaderButtons[i] as GroupBoxButton;
                                         if (btn != null)
