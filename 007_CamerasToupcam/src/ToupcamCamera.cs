@@ -346,6 +346,13 @@ namespace Cameras.Toupcam
             {
                 try
                 {
+                    // A full ring waits for the callback thread, so unread slots are not
+                    // overwritten; the driver keeps the frames meanwhile.
+                    if ((captureOffset + 1) % cacheQuantity == callbackOffset)
+                    {
+                        Thread.Sleep(1);
+                        continue;
+                    }
                     if (frames[captureOffset] == null)
                     {
                         frames[captureOffset] = new FrameData
@@ -358,8 +365,7 @@ namespace Cameras.Toupcam
                     if (camera.toupcam.WaitImage(1100, ptr, 0, 0, 0, out var pFrameInfo))
                     {
                         frames[captureOffset].Head = pFrameInfo;
-                        // The write index wraps around with no check against the read index, so a
-                        // slow consumer can have unread slots overwritten.
+                        // The write index wraps around at 128.
                         captureOffset = (captureOffset + 1) % cacheQuantity;
                         lock (oLock)
                         {
