@@ -1,4 +1,4 @@
-/* Stand-in for CamGT.dll, the thermal camera SDK that 003_ThermoGroup calls through GroupSDK:
+/* Stand-in for CamGT.dll, the thermal camera SDK that Cameras.ThermoGroup calls through GroupSDK:
    one simulated GigE thermal line camera sitting on this machine's own network interface. */
 #define _GNU_SOURCE
 #include <arpa/inet.h>

@@ -1,4 +1,4 @@
-/* Stand-in for CamR.dll, the GigE camera SDK that 006_Garlalin calls through DllModule: one
+/* Stand-in for CamR.dll, the GigE camera SDK that Cameras.Garlalin calls through DllModule: one
    simulated "NS-615A-GE" line-scan camera sitting on this machine's own network interface. */
 #define _GNU_SOURCE
 #include <arpa/inet.h>

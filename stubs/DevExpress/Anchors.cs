@@ -1,4 +1,4 @@
-// Stand-in for DevExpress namespaces that 001_SelneLix imports without naming a type in them, and for DevExpress.Data.Mask.
+// Stand-in for DevExpress namespaces that SelneLix imports without naming a type in them, and for DevExpress.Data.Mask.
 namespace DevExpress.Data.Extensions { internal sealed class NamespaceAnchor { } }
 namespace DevExpress.Utils.Drawing { internal sealed class NamespaceAnchor { } }
 namespace DevExpress.Utils.Drawing.Helpers { internal sealed class NamespaceAnchor { } }
