@@ -18,11 +18,11 @@ namespace Hyperspectral.Index
         {
             // The reflectance on each shoulder of the line is radiance over irradiance; a zero
             // irradiance gives infinity or NaN.
-            float rteft = leftRadiance / leftIrradiance;
+            float rleft = leftRadiance / leftIrradiance;
             float rright = rightRadiance / rightIrradiance;
             // An equal-weight mean, so this assumes the in-line wavelength lies midway between the
             // shoulders, as with the defaults 755, 760 and 765.
-            float avg = (rteft + rright) / 2;
+            float avg = (rleft + rright) / 2;
             // The fluorescence is the observed in-line radiance minus what the interpolated
             // reflectance predicts. Example: reflectance 0.3 on both sides, inIrradiance 700 and
             // inRadiance 215 gives 215 − 210 = 5.

@@ -1260,7 +1260,7 @@ namespace Hyperspectral.SpectralFile
                              nViewStream.Dispose();
                              return;
                          }
-                         var rgbPixel = new float[Bands];
+                         var pixelSpectrum = new float[Bands];
                          for (int b = 0; b < Bands; b++)
                          {
                              int ver = y + b * Samples;
@@ -1268,22 +1268,22 @@ namespace Hyperspectral.SpectralFile
                              {
                                  float* pf = (float*)pline;
 
-                                 rgbPixel[b] = pf[ver];
+                                 pixelSpectrum[b] = pf[ver];
                              }
                              else if (DataType == 12 || DataType == 14)
                              {
                                  UInt16* pui16 = (UInt16*)pline;
 
-                                 rgbPixel[b] = pui16[ver];
+                                 pixelSpectrum[b] = pui16[ver];
                              }
                              else if (DataType == 1 || DataType == 0)
                              {
                                  byte* pbyte = pline;
 
-                                 rgbPixel[b] = pbyte[ver];
+                                 pixelSpectrum[b] = pbyte[ver];
                              }
                          }
-                         var nValue = action(x, y, rgbPixel);
+                         var nValue = action(x, y, pixelSpectrum);
                          // Every returned spectrum must have exactly hdr.Bands values; a mismatch
                          // aborts the save.
                          if (nValue.Length != hdr.Bands)
@@ -1472,7 +1472,7 @@ namespace Hyperspectral.SpectralFile
                 pline = pline + viewStream.PointerOffset;
                 for (int y = 0; y < Samples; y++)
                 {
-                    var rgbPixel = new float[Bands];
+                    var pixelSpectrum = new float[Bands];
                     for (int b = 0; b < Bands; b++)
                     {
                         int ver = y + b * Samples;
@@ -1481,22 +1481,22 @@ namespace Hyperspectral.SpectralFile
                         {
                             float* pt = (float*)pline;
 
-                            rgbPixel[b] = pt[ver];
+                            pixelSpectrum[b] = pt[ver];
                         }
                         else if (DataType == 12 || DataType == 14)
                         {
                             UInt16* pui16 = (UInt16*)pline;
 
-                            rgbPixel[b] = pui16[ver];
+                            pixelSpectrum[b] = pui16[ver];
                         }
                         else if (DataType == 1 || DataType == 0)
                         {
                             byte* pbyte = pline;
 
-                            rgbPixel[b] = pbyte[ver];
+                            pixelSpectrum[b] = pbyte[ver];
                         }
                     }
-                    var nValue = action(x, y, rgbPixel);
+                    var nValue = action(x, y, pixelSpectrum);
                     // The returned pair is (x, y) unchanged, so tx equals x and ty equals y; the
                     // output is written as line tx of hdr.Lines samples per band, which the later
                     // swap of Samples and Lines in the header accounts for.

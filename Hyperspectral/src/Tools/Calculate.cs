@@ -168,8 +168,8 @@ namespace Hyperspectral.Tools
             var blackRef = black?.Header.ReflexCoefficient;
 
             // 求线性方程
-            float[] kArr = null;
-            float[] bArr = null;
+            float[] whiteData = null;
+            float[] blackData = null;
 
             // 获取白板的一行数据
             if (white.Header.Type == CorrectionHeader.CorrectionType.Suface)
@@ -177,18 +177,18 @@ namespace Hyperspectral.Tools
                 // When the image has more lines than the white capture, the last white line is
                 // reused for the remaining lines.
                 var whiteLine = Math.Min(white.Lines - 1, currentLine);
-                kArr = white.GetLineData(whiteLine);
+                whiteData = white.GetLineData(whiteLine);
             }
             // 获取黑板的一行数据
             if (black != null)
             {
                 // A line black capture has a single line, which is used for every image line. A
                 // surface black is read line by line with the same clamping as white.
-                if (black.Header.Type == CorrectionHeader.CorrectionType.Line) bArr = black.GetLineData(0);
+                if (black.Header.Type == CorrectionHeader.CorrectionType.Line) blackData = black.GetLineData(0);
                 else if (black.Header.Type == CorrectionHeader.CorrectionType.Suface)
                 {
                     var blackLine = Math.Min(black.Lines - 1, currentLine);
-                    bArr = black.GetLineData(blackLine);
+                    blackData = black.GetLineData(blackLine);
                 }
             }
 
@@ -200,14 +200,14 @@ namespace Hyperspectral.Tools
                     // In BIL a line holds all samples of band 0, then all samples of band 1, and
                     // so on. Band 2, sample 5 with 640 samples is 2 * 640 + 5 = 1285.
                     var cur = s * white.Samples + l;
-                    var kbArr = bArr != null ? bArr[cur] : 0;
+                    var blackValue = blackData != null ? blackData[cur] : 0;
                     // The reflectance coefficients are per band, so they are indexed by band only,
                     // not by the BIL offset.
-                    var kkArr = blackRef != null ? blackRef[s] : 0;
-                    k[cur] = LinearKValue(kArr[cur], whiteRef[s], kbArr, kkArr);
+                    var blackCoefficient = blackRef != null ? blackRef[s] : 0;
+                    k[cur] = LinearKValue(whiteData[cur], whiteRef[s], blackValue, blackCoefficient);
                     // Without black, b is 0 and not derived from the line, so only the white
                     // scaling applies.
-                    b[cur] = black == null ? 0 : LinearBValue(k[cur], kArr[cur], whiteRef[s], isDeductBlack, kbArr);
+                    b[cur] = black == null ? 0 : LinearBValue(k[cur], whiteData[cur], whiteRef[s], isDeductBlack, blackValue);
                 }
 
             return (k, b);
@@ -272,28 +272,28 @@ namespace Hyperspectral.Tools
             var blackRef = black?.Header.ReflexCoefficient;
 
             // 求线性方程
-            float[] kArr = null;
-            float[] bArr = null;
+            float[] whiteData = null;
+            float[] blackData = null;
 
             // 获取白板的一行数据
             if (white.Header.Type == CorrectionHeader.CorrectionType.Line)
             {
                 // A line capture contributes its only line, so the same k and b serve every image
                 // line.
-                kArr = white.GetLineData(0);
+                whiteData = white.GetLineData(0);
             }
             else if(white.Header.Type == CorrectionHeader.CorrectionType.Suface)
             {
-                kArr = AverageMiddleLineFromSurface(white);
+                whiteData = AverageMiddleLineFromSurface(white);
             }
 
             if (black != null)
             {
                 // 获取黑板的一行数据
-                if (black.Header.Type == CorrectionHeader.CorrectionType.Line) bArr = black.GetLineData(0);
+                if (black.Header.Type == CorrectionHeader.CorrectionType.Line) blackData = black.GetLineData(0);
                 else if (black.Header.Type == CorrectionHeader.CorrectionType.Suface)
                 {
-                    bArr = AverageMiddleLineFromSurface(black);
+                    blackData = AverageMiddleLineFromSurface(black);
                 }
             }
 
@@ -304,10 +304,10 @@ namespace Hyperspectral.Tools
 
                     // Same BIL offset rule as in the surface version: band * samples + sample.
                     var cur = s * white.Samples + l;
-                    var kbArr = bArr != null ? bArr[cur] : 0;
-                    var kkArr = blackRef != null ? blackRef[s] : 0;
-                    k[cur] = LinearKValue(kArr[cur], whiteRef[s], kbArr, kkArr);
-                    b[cur] = black == null ? 0 : LinearBValue(k[cur], kArr[cur], whiteRef[s], isDeductBlack, kbArr);
+                    var blackValue = blackData != null ? blackData[cur] : 0;
+                    var blackCoefficient = blackRef != null ? blackRef[s] : 0;
+                    k[cur] = LinearKValue(whiteData[cur], whiteRef[s], blackValue, blackCoefficient);
+                    b[cur] = black == null ? 0 : LinearBValue(k[cur], whiteData[cur], whiteRef[s], isDeductBlack, blackValue);
                 }
 
             return (k, b);
@@ -344,36 +344,36 @@ namespace Hyperspectral.Tools
             var blackRef = black?.Header.ReflexCoefficient;
 
             // 求线性方程
-            float[] kArr = null;
-            float[] bArr = null;
-            float[] bine = null;
+            float[] whiteData = null;
+            float[] blackData = null;
+            float[] blackLineData = null;
 
             // 获取白板的一行数据
             if (white.Header.Type == CorrectionHeader.CorrectionType.Point)
             {
                 // A point capture yields one value per band.
-                kArr = white.GetPointData(0, 0);
+                whiteData = white.GetPointData(0, 0);
             }
             else if (white.Header.Type == CorrectionHeader.CorrectionType.Line)
             {
                 var dat = white.GetLineData(0);
                 // Line data is averaged across its samples into one value per band, so every
                 // sample gets the same white.
-                kArr = bil.AverageToPoint(dat, samples, white.Bands);
+                whiteData = bil.AverageToPoint(dat, samples, white.Bands);
             } 
             else if (white.Header.Type == CorrectionHeader.CorrectionType.Suface)
             {
                 var dat = AverageMiddleLineFromSurface(white);
-                kArr = bil.AverageToPoint(dat, samples, white.Bands);
+                whiteData = bil.AverageToPoint(dat, samples, white.Bands);
             }
 
             if (black != null)
             {
                 // A point black is indexed per band. A line or surface black keeps its per-sample
-                // line in bine.
-                if (black.Header.Type == CorrectionHeader.CorrectionType.Point) bArr = black.GetPointData(0, 0);
-                else if (black.Header.Type == CorrectionHeader.CorrectionType.Line) bine = black.GetLineData(0);
-                else if (black.Header.Type == CorrectionHeader.CorrectionType.Suface) bine = AverageMiddleLineFromSurface(black);
+                // line in blackLineData.
+                if (black.Header.Type == CorrectionHeader.CorrectionType.Point) blackData = black.GetPointData(0, 0);
+                else if (black.Header.Type == CorrectionHeader.CorrectionType.Line) blackLineData = black.GetLineData(0);
+                else if (black.Header.Type == CorrectionHeader.CorrectionType.Suface) blackLineData = AverageMiddleLineFromSurface(black);
             }
 
             for (var l = 0; l < samples; l++)
@@ -384,11 +384,11 @@ namespace Hyperspectral.Tools
                     var cur = s * samples + l;
                     // A point black is looked up by band. A line black is looked up by the BIL
                     // offset, so black can vary across samples while white does not.
-                    var kb = bArr != null ? bArr[s] : (bine != null ? bine[cur] : 0);
-                    var kk = blackRef != null ? blackRef[s] : 0;
-                    // kArr is always per band here, whatever the white capture type.
-                    k[cur] = LinearKValue(kArr[s], whiteRef[s], kb, kk);
-                    b[cur] = black == null ? 0 : LinearBValue(k[cur], kArr[s], whiteRef[s], isDeductBlack, kb);
+                    var blackValue = blackData != null ? blackData[s] : (blackLineData != null ? blackLineData[cur] : 0);
+                    var blackCoefficient = blackRef != null ? blackRef[s] : 0;
+                    // whiteData is always per band here, whatever the white capture type.
+                    k[cur] = LinearKValue(whiteData[s], whiteRef[s], blackValue, blackCoefficient);
+                    b[cur] = black == null ? 0 : LinearBValue(k[cur], whiteData[s], whiteRef[s], isDeductBlack, blackValue);
                 }
 
             return (k, b);

@@ -176,10 +176,10 @@ namespace Hyperspectral.SpectralProc.BIL
         public override float[] GetThreshold(SPE spe, int[] channels, float ratio, int stepX, int stepY)
         {
             var thresholds = new float[channels.Length];
-            var AAA = new float[channels.Length][];
+            var channelValues = new float[channels.Length][];
             for (var i = 0; i < channels.Length; i++)
             {
-                AAA[i] = new float[spe.Lines * spe.Samples];
+                channelValues[i] = new float[spe.Lines * spe.Samples];
             }
             spe.ParallelFor(0, 0, spe.Lines, spe.Samples, (x, y, progress, data) =>
             {
@@ -188,14 +188,14 @@ namespace Hyperspectral.SpectralProc.BIL
                     // Slot x + y * Lines fills each Lines*Samples buffer exactly once only when
                     // Lines equals Samples; otherwise different (x, y) pairs land on the same
                     // slot.
-                    AAA[i][x + y * spe.Lines] = data[i];
+                    channelValues[i][x + y * spe.Lines] = data[i];
                 }
             }, stepX, stepY, channels);
-            for (var i = 0; i < AAA.Length; i++)
+            for (var i = 0; i < channelValues.Length; i++)
             {
                 // Zeros are dropped before sorting, so the percentile is taken over non-zero
                 // values only; a channel whose values are all zero keeps threshold 0.
-                var source = AAA[i].AsParallel().Where(x => x != 0).OrderBy(x => x).ToList();
+                var source = channelValues[i].AsParallel().Where(x => x != 0).OrderBy(x => x).ToList();
                 if (source.Count == 0)
                     continue;
                 // Index is Count * ratio clamped to Count - 1, so ratio 1 picks the maximum.
@@ -228,21 +228,21 @@ namespace Hyperspectral.SpectralProc.BIL
                 }
                 if (waves.Exists(x => x >= 500 && x <= 570))
                 {
-                    var rWaveSupportBands = waves.AsParallel().Select((v, i) => new { Index = i, InRange = v >= 500 && v <= 570 })
+                    var gWaveSupportBands = waves.AsParallel().Select((v, i) => new { Index = i, InRange = v >= 500 && v <= 570 })
                         .Where(v => v.InRange).Select(v => v.Index).ToArray();
-                    var rAverageData = GetAverageData(spe, new Rectangle(0, 0, spe.Lines, spe.Samples), rWaveSupportBands, stepX, stepY);
-                    var rChannel = Enumerable.Range(0, rAverageData.Length)
-                        .AsParallel().Select(i => new { Index = rWaveSupportBands[i], Value = rAverageData[i] }).OrderByDescending(v => v.Value).First();
-                    rgb[1] = rChannel.Index;
+                    var gAverageData = GetAverageData(spe, new Rectangle(0, 0, spe.Lines, spe.Samples), gWaveSupportBands, stepX, stepY);
+                    var gChannel = Enumerable.Range(0, gAverageData.Length)
+                        .AsParallel().Select(i => new { Index = gWaveSupportBands[i], Value = gAverageData[i] }).OrderByDescending(v => v.Value).First();
+                    rgb[1] = gChannel.Index;
                 }
                 if (waves.Exists(x => x >= 430 && x <= 500))
                 {
-                    var rWaveSupportBands = waves.AsParallel().Select((v, i) => new { Index = i, InRange = v >= 430 && v <= 500 })
+                    var bWaveSupportBands = waves.AsParallel().Select((v, i) => new { Index = i, InRange = v >= 430 && v <= 500 })
                         .Where(v => v.InRange).Select(v => v.Index).ToArray();
-                    var rAverageData = GetAverageData(spe, new Rectangle(0, 0, spe.Lines, spe.Samples), rWaveSupportBands, stepX, stepY);
-                    var rChannel = Enumerable.Range(0, rAverageData.Length)
-                        .AsParallel().Select(i => new { Index = rWaveSupportBands[i], Value = rAverageData[i] }).OrderByDescending(v => v.Value).First();
-                    rgb[2] = rChannel.Index;
+                    var bAverageData = GetAverageData(spe, new Rectangle(0, 0, spe.Lines, spe.Samples), bWaveSupportBands, stepX, stepY);
+                    var bChannel = Enumerable.Range(0, bAverageData.Length)
+                        .AsParallel().Select(i => new { Index = bWaveSupportBands[i], Value = bAverageData[i] }).OrderByDescending(v => v.Value).First();
+                    rgb[2] = bChannel.Index;
                 }
                 return rgb;
             }
@@ -284,9 +284,9 @@ namespace Hyperspectral.SpectralProc.BIL
                 for (var y = 0; y < spe.Samples; y++)
                 {
                     byte r = 0, g = 0, b = 0;
-                    var linec = y + channel.Item1 * spe.Samples;
-                    var linem = y + channel.Item2 * spe.Samples;
-                    var liney = y + channel.Item3 * spe.Samples;
+                    var redIndex = y + channel.Item1 * spe.Samples;
+                    var greenIndex = y + channel.Item2 * spe.Samples;
+                    var blueIndex = y + channel.Item3 * spe.Samples;
                     // Element width follows DataType: 4 reads float, 12 and 14 read ushort, 0 and
                     // 1 read byte. With any other DataType the pixel stays black.
                     if (spe.DataType == 4)
@@ -294,23 +294,23 @@ namespace Hyperspectral.SpectralProc.BIL
                         var raw = (float*)unsaferaw;
                         // Values are scaled so that the threshold maps to 255. ToByte decides what
                         // happens to values above it.
-                        r = (raw[linec] / threshold.Item1 * 255f).ToByte();
-                        g = (raw[linem] / threshold.Item2 * 255f).ToByte();
-                        b = (raw[liney] / threshold.Item3 * 255f).ToByte();
+                        r = (raw[redIndex] / threshold.Item1 * 255f).ToByte();
+                        g = (raw[greenIndex] / threshold.Item2 * 255f).ToByte();
+                        b = (raw[blueIndex] / threshold.Item3 * 255f).ToByte();
                     }
                     else if (spe.DataType == 12 || spe.DataType == 14)
                     {
                         var raw = (ushort*)unsaferaw;
-                        r = (raw[linec] / threshold.Item1 * 255f).ToByte();
-                        g = (raw[linem] / threshold.Item2 * 255f).ToByte();
-                        b = (raw[liney] / threshold.Item3 * 255f).ToByte();
+                        r = (raw[redIndex] / threshold.Item1 * 255f).ToByte();
+                        g = (raw[greenIndex] / threshold.Item2 * 255f).ToByte();
+                        b = (raw[blueIndex] / threshold.Item3 * 255f).ToByte();
                     }
                     else if(spe.DataType == 1 || spe.DataType == 0)
                     {
                         var raw = unsaferaw;
-                        r = (raw[linec] / threshold.Item1 * 255f).ToByte();
-                        g = (raw[linem] / threshold.Item2 * 255f).ToByte();
-                        b = (raw[liney] / threshold.Item3 * 255f).ToByte();
+                        r = (raw[redIndex] / threshold.Item1 * 255f).ToByte();
+                        g = (raw[greenIndex] / threshold.Item2 * 255f).ToByte();
+                        b = (raw[blueIndex] / threshold.Item3 * 255f).ToByte();
                     }
                     data[y * stride + (x * 3)] = b;
 
@@ -431,8 +431,8 @@ namespace Hyperspectral.SpectralProc.BIL
             {
                 if (spectrum != null && onReflexCalibration != null)
                     spectrum = onReflexCalibration(spectrum, x, y);
-                var mA = finder.Find(spectrum).Select(v => v * 100).ToArray();
-                var (X, Y, Z) = ColorFormula.Spectrum2XYZ(mA, lightSource, angle);
+                var spectrum43 = finder.Find(spectrum).Select(v => v * 100).ToArray();
+                var (X, Y, Z) = ColorFormula.Spectrum2XYZ(spectrum43, lightSource, angle);
                 var (L, A, B) = ColorFormula.XYZ2LAB(X, Y, Z, lightSource, angle);
                 var (R, G, BC) = ColorFormula.Lab2RGB(L, A, B);
 
