@@ -1033,8 +1033,8 @@ namespace Cameras.Hikrobot
         /// </summary>
         public override Cameras.Parms.ExposureTime GetExposureTime()
         {
-            GetParamFloat("ExposureTime", out var value, out var min, out var max);
-            return new(min, max, value);
+            GetParamFloat("ExposureTime", out var value, out var max, out var min);
+            return new(max, min, value);
         }
 
         /// <summary>
@@ -1253,25 +1253,25 @@ namespace Cameras.Hikrobot
         public override Cameras.Parms.BandROI GetBandROI()
         {
             GetBinningVertical(out var binning, out _);
-            GetParamInteger("Height", out var value, out var _, out var value1, out var heightInc);
-            GetParamInteger("OffsetY", out var value2, out var _, out var value3, out var inc);
-            GetParamInteger("HeightMax", out var value4, out _, out _, out _);
+            GetParamInteger("Height", out var height, out var _, out var heightMin, out var heightInc);
+            GetParamInteger("OffsetY", out var offsetY, out var _, out var offsetMin, out var inc);
+            GetParamInteger("HeightMax", out var heightMax, out _, out _, out _);
 
             if (_inf?.ToCameraWaveLengthByBandNumber(1) > 0)
             {
-                value4 = (uint)_inf.ToCameraWaveLengthByBandNumber((int)binning);
+                heightMax = (uint)_inf.ToCameraWaveLengthByBandNumber((int)binning);
                 // When band data is present, the offset is shown relative to the calibrated band
-                // start. The value is uint, so Math.Max with 0 cannot catch an underflow. Math.Min
-                // with the original value keeps a wrapped subtraction from exceeding it.
-                value2 = Math.Min(value2, Math.Max(value2 - (uint)_inf.ToCameraWaveLengthByBandStart((int)binning), 0U));
+                // start. The offset is uint, so Math.Max with 0 cannot catch an underflow. Math.Min
+                // with the original offset keeps a wrapped subtraction from exceeding it.
+                offsetY = Math.Min(offsetY, Math.Max(offsetY - (uint)_inf.ToCameraWaveLengthByBandStart((int)binning), 0U));
             }
 
             // The maximum offset is the band height minus the minimum height. Example: 512 rows
             // with a minimum of 8 gives 504.
-            uint value5 = (uint)value4 - value1;
+            uint offsetMax = heightMax - heightMin;
             List<Cameras.Parms.BandZone> zones = new()
             {
-                new(0, value != value4, new((int)value5, (int)value3, (int)inc, (int)value2),new((int)value4,(int)value1,(int)heightInc,(int)value))
+                new(0, height != heightMax, new((int)offsetMax, (int)offsetMin, (int)inc, (int)offsetY),new((int)heightMax,(int)heightMin,(int)heightInc,(int)height))
             };
            
             return new(zones);
@@ -1282,8 +1282,8 @@ namespace Cameras.Hikrobot
         /// </summary>
         public override Cameras.Parms.Gain GetGain()
         {
-            GetParamFloat("Gain", out var current, out var min, out var max);
-            return new(min, max, current);
+            GetParamFloat("Gain", out var current, out var max, out var min);
+            return new(max, min, current);
         }
 
         /// <summary>
@@ -1399,10 +1399,10 @@ namespace Cameras.Hikrobot
         /// </summary>
         public override Cameras.Parms.DigitalShift GetDigitalShift()
         {
-            GetParamBoolean("DigitalShiftEnable", out var value);
-            GetParamFloat("DigitalShift", out var value2, out var value3, out var min);
+            GetParamBoolean("DigitalShiftEnable", out var enabled);
+            GetParamFloat("DigitalShift", out var digitalShift, out var max, out var min);
             // A disabled shift is reported as 0, which matches how SetDigitalShift treats 0.
-            return new(value3, min, value ? value2 : 0);
+            return new(max, min, enabled ? digitalShift : 0);
         }
 
         /// <summary>
@@ -1482,8 +1482,8 @@ namespace Cameras.Hikrobot
         {
             if (GetNodeIsAvailable("AutoExposureTimeUpperLimit"))
             {
-                GetParamFloat("AutoExposureTimeUpperLimit", out var current, out var min, out var max); 
-                return new(min, max, current);
+                GetParamFloat("AutoExposureTimeUpperLimit", out var current, out var max, out var min); 
+                return new(max, min, current);
             }
             else
             {

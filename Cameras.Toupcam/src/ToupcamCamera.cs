@@ -213,9 +213,9 @@ namespace Cameras.Toupcam
                
                 camera.SetHorizontalBinning(EnumBinning.None, null, null);
 
-                camera.GetSensorSize(out var sensorMode, out var camerawidth, out var width, out var height, out var xOffset, out var yOffset, out var xOffsetInc);
+                camera.GetSensorSize(out var x, out var widthMax, out var horizontalBinning, out var y, out var heightMax, out var heightSensor, out var verticalBinning);
 
-                if (!camera.SetROI((uint)width, (uint)xOffsetInc, (uint)sensorMode, (uint)height, (uint)camerawidth, (uint)xOffset, (uint)yOffset))
+                if (!camera.SetROI((uint)horizontalBinning, (uint)verticalBinning, (uint)x, (uint)y, (uint)widthMax, (uint)heightMax, (uint)heightSensor))
                 {
                     throw new Exception(ResultErrorMessage(EnumResultErrorCode.CameraIsNotConnect));
                 }
@@ -539,12 +539,12 @@ namespace Cameras.Toupcam
         /// </summary>
         public override Samples GetSamples()
         {
-            camera.GetSensorSize(out _, out var cameraWidth, out var width, out var height, out var xOffset, out var yOffset, out var xOffsetInc);
+            camera.GetSensorSize(out _, out var widthMax, out _, out _, out _, out _, out _);
             camera.GetSize(out var imageWidth, out var imageHeight);
 
             return new Samples(
                 (uint)camera.HeightInc,
-                (uint)cameraWidth,
+                (uint)widthMax,
                 (uint)camera.HeightMin,
                 (uint)imageWidth);
         }
@@ -574,11 +574,11 @@ namespace Cameras.Toupcam
                 return new Bands((uint)value,(uint)value,(uint)value,(uint)value);
             }
 
-            camera.GetSensorSize(out _, out var cameraWidth, out var width, out var height, out var xOffset, out var yOffset, out var xOffsetInc);
+            camera.GetSensorSize(out _, out _, out _, out _, out var heightMax, out _, out _);
             camera.GetSize(out var imageWidth, out var imageHeight);
             return new Bands(
                 (uint)camera.HeightInc,
-                (uint)xOffset,
+                (uint)heightMax,
                 (uint)camera.HeightMin,
                 (uint)imageHeight);
         }
@@ -594,8 +594,8 @@ namespace Cameras.Toupcam
             // and the height increment; the count comes from the model option.
             if (zones.Count == 0)
             {
-                camera.GetSensorSize(out _, out _, out _, out _, out var yOffset, out _, out _);
-                var maxOffset = yOffset;
+                camera.GetSensorSize(out _, out _, out _, out _, out var heightMax, out _, out _);
+                var maxOffset = heightMax;
                 var minOffset = camera.HeightMin;
                 var incOffset = camera.HeightInc;
                 // A negative minimum height is treated as 0 when the size limit is computed.
@@ -946,9 +946,9 @@ namespace Cameras.Toupcam
 
         public override AutoExposureTimeUpperLimit GetAutoExposureTimeUpperLimit()
         {
-            camera.GetMaxAutoExpoTimeAGain(out var min, out var max);
+            camera.GetMaxAutoExpoTimeAGain(out var max, out var min);
             camera.GetAutoExpoRange(out var value);
-            return new AutoExposureTimeUpperLimit(min, max, value);
+            return new AutoExposureTimeUpperLimit(max, min, value);
         }
 
         public override bool SetAutoExposureTimeUpperLimit(float autoExposureTimeUpperLimit)

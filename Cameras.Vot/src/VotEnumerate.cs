@@ -196,7 +196,7 @@ namespace Cameras.Vot.Expands
     {
         private VotCameraSdk.DevHandle _device;
         private VotCameraSdk.CallbackFunc _callback;
-        private GCHandle _selfHandle;
+        private GCHandle _callbackHandle;
         private int _width;
         private int _height;
 
@@ -274,10 +274,10 @@ namespace Cameras.Vot.Expands
 
             // The delegate is pinned by the GCHandle and kept in a field, so the garbage collector
             // cannot collect it while native code holds it.
-            _selfHandle = GCHandle.Alloc(_callback);
+            _callbackHandle = GCHandle.Alloc(_callback);
 
             return VotCameraSdk.VotIr_SetCallBackFun
-                (_device, _callback, GCHandle.ToIntPtr(_selfHandle));
+                (_device, _callback, GCHandle.ToIntPtr(_callbackHandle));
         }
 
         public void StopGrab()

@@ -862,10 +862,10 @@ namespace Cameras.Garlalin
                 }
             }
             GetParamBoolean( "MulLineROIEnable", out var bZoneEnabled );
-            GetParamInt( "ROINumber", out var vzn );
+            GetParamInt( "ROINumber", out var roiCount );
             for ( int i = 0; i < 16; i++ )
             {
-                if ( bZoneEnabled && i < vzn )
+                if ( bZoneEnabled && i < roiCount )
                 {
                     GetParamInt( $"Region{ i + 1 }StartLine", out long start );
                     // The absolute sensor line is converted to a binned row offset relative to the

@@ -364,7 +364,7 @@ namespace Cameras.ToupcamCameraLink
         /// <returns></returns>
         public override Gain GetGain()
         {
-            camera.GetCGRange(out int temp, out int max, out int def);
+            camera.GetCGRange(out int min, out int max, out int def);
             int r;
             // Camera gain codes are inverted in the exposed scale: code 2 is reported as 0, code 1
             // as 1, anything else as 2.
@@ -374,7 +374,7 @@ namespace Cameras.ToupcamCameraLink
                 case 2: r = 0; break;
                 default: r = 2; break;
             }
-            return new Gain(max, temp, r);
+            return new Gain(max, min, r);
         }
 
         /// <summary>
