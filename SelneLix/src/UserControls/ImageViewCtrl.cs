@@ -408,12 +408,11 @@ namespace SelneLix.UserControls
         {
             var selectItem = cboPreviewCameras.EditValue as ListItem;
             if (selectItem == null) return;
-            // This local is the preview service and hides the spectral cameraService field.
-            var cameraService = selectItem.Value as PreviewCameraService;
+            var previewCameraService = selectItem.Value as PreviewCameraService;
             //LastBitmap
-            imageViewTool.SetImage(cameraService.LastBitmap == null ? null : (Bitmap)cameraService.LastBitmap.Clone());
-            PreviewCameraService = cameraService;
-            InitPreviewCamerasResolution(cameraService);
+            imageViewTool.SetImage(previewCameraService.LastBitmap == null ? null : (Bitmap)previewCameraService.LastBitmap.Clone());
+            PreviewCameraService = previewCameraService;
+            InitPreviewCamerasResolution(previewCameraService);
         }
 
         public void SetSelectedCameraType(bool isSpec)

@@ -282,7 +282,7 @@ namespace SelneLix.UserControls
                     CameraService service = CamerasHelper.CameraServices.Find(k => k.CameraInfo.InstrumentSN == info.InstrumentSN) ?? CamerasHelper.CameraServiceSelected;
                     float[] Coefficient = service.DataHandler.ReflexCoefficient;
 
-                    int IsCorrectionType = (int)service.CorrectSetting.WhiteCorrectType;
+                    int correctionType = (int)service.CorrectSetting.WhiteCorrectType;
                     int samples = service.DataHandler.Spe.Samples;
                     int bands = service.DataHandler.Spe.Bands;
                     int dataType = service.DataHandler.Spe.DataType;
@@ -298,10 +298,10 @@ namespace SelneLix.UserControls
                         // reference file was not made for.
                         if ((int)service.CorrectSetting.WhiteCorrectType > (int)whiteCorrectionData.Header.Type)
                         {
-                            IsCorrectionType = (int)whiteCorrectionData.Header.Type;
+                            correctionType = (int)whiteCorrectionData.Header.Type;
                         }
 
-                        E_WhiteCorrectType whiteCorrectType = (E_WhiteCorrectType)(IsCorrectionType);
+                        E_WhiteCorrectType whiteCorrectType = (E_WhiteCorrectType)(correctionType);
                         switch (whiteCorrectType)
                         {
                             case E_WhiteCorrectType.经验:
@@ -314,9 +314,9 @@ namespace SelneLix.UserControls
 
                                     if (info.SelectionType == E_SelectionType.单线)
                                     {
-                                        float[] white = spectraOfLine.ToPoint(lineK, samples, bands, info.Coordinate[1]);
-                                        float[] black = spectraOfLine.ToPoint(lineB, samples, bands, info.Coordinate[1]);
-                                        info.RefData = spectraOfPoint.ReflexCalibrationFromPoint(info.Data, white, black);
+                                        float[] pointK = spectraOfLine.ToPoint(lineK, samples, bands, info.Coordinate[1]);
+                                        float[] pointB = spectraOfLine.ToPoint(lineB, samples, bands, info.Coordinate[1]);
+                                        info.RefData = spectraOfPoint.ReflexCalibrationFromPoint(info.Data, pointK, pointB);
                                     }
                                     else
                                     {
@@ -327,8 +327,8 @@ namespace SelneLix.UserControls
                                         service.DataHandler.Spe.ParallelFor(info.Coordinate[0], info.Coordinate[1], info.Coordinate[2], info.Coordinate[3],
                                             (cx, cy, progress, data) =>
                                             {
-                                                float[] white = spectraOfLine.ToPoint(lineK, samples, bands, cy);
-                                                float[] black = spectraOfLine.ToPoint(lineB, samples, bands, cy);
+                                                float[] pointK = spectraOfLine.ToPoint(lineK, samples, bands, cy);
+                                                float[] pointB = spectraOfLine.ToPoint(lineB, samples, bands, cy);
 
                                                 // Slot index is row-major inside the selected
                                                 // rectangle, so every pixel gets its own slot and
@@ -336,7 +336,7 @@ namespace SelneLix.UserControls
                                                 // Example: Coordinate = {10, 20, 5, 3}, pixel (12,
                                                 // 21) gives j = (21-20)*5 + (12-10) = 7 of 15 slots.
                                                 int j = (cy - info.Coordinate[1]) * info.Coordinate[2] + (cx - info.Coordinate[0]);
-                                                floats[j] = spectraOfPoint.ReflexCalibrationFromPoint(data, white, black);
+                                                floats[j] = spectraOfPoint.ReflexCalibrationFromPoint(data, pointK, pointB);
                                             }
                                         );
 
@@ -350,9 +350,9 @@ namespace SelneLix.UserControls
                                     {
                                         (float[] lineK, float[] lineB) = Calculate.LinearEquationFromSuface(info.Coordinate[0], whiteCorrectionData, blackCorrectionData, info.IsDeducteDarkCurrent);
 
-                                        float[] white = spectraOfLine.ToPoint(lineK, samples, bands, info.Coordinate[1]);
-                                        float[] black = spectraOfLine.ToPoint(lineB, samples, bands, info.Coordinate[1]);
-                                        info.RefData = spectraOfPoint.ReflexCalibrationFromPoint(info.Data, white, black);
+                                        float[] pointK = spectraOfLine.ToPoint(lineK, samples, bands, info.Coordinate[1]);
+                                        float[] pointB = spectraOfLine.ToPoint(lineB, samples, bands, info.Coordinate[1]);
+                                        info.RefData = spectraOfPoint.ReflexCalibrationFromPoint(info.Data, pointK, pointB);
                                     }
                                     else
                                     {
@@ -371,12 +371,12 @@ namespace SelneLix.UserControls
 
                                                 for (int cy = 0; cy < info.Coordinate[3]; cy++)
                                                 {
-                                                    // The white and black lookups need the absolute row,
+                                                    // The K and B lookups need the absolute row,
                                                     // while the frame data in floatss is addressed with
                                                     // the relative row cy.
                                                     int tt = (cy + info.Coordinate[1]);
-                                                    float[] white = spectraOfLine.ToPoint(lineK, samples, bands, tt);
-                                                    float[] black = spectraOfLine.ToPoint(lineB, samples, bands, tt);
+                                                    float[] pointK = spectraOfLine.ToPoint(lineK, samples, bands, tt);
+                                                    float[] pointB = spectraOfLine.ToPoint(lineB, samples, bands, tt);
 
                                                     // Same row-major slot rule as the per-pixel branch:
                                                     // cy is already relative here, so only cx is offset.
@@ -388,7 +388,7 @@ namespace SelneLix.UserControls
                                                     // Coordinate[3] samples wide, so cy here must stay
                                                     // relative to the rectangle.
                                                     float[] l = spectraOfLine.ToPoint(floatss, info.Coordinate[3], bands, cy);
-                                                    floats[i] = spectraOfPoint.ReflexCalibrationFromPoint(l, white, black);
+                                                    floats[i] = spectraOfPoint.ReflexCalibrationFromPoint(l, pointK, pointB);
                                                 }
                                             }
                                         );

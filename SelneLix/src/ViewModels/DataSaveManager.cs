@@ -188,7 +188,7 @@ namespace SelneLix.ViewModels
 
                                 if (NeedBlackSpec)
                                 {
-                                    SaveBackSpecFile(filePath, CamerasHelper.CameraServices[i]);
+                                    SaveBlackSpecFile(filePath, CamerasHelper.CameraServices[i]);
                                 }
 
                                 if (NeedReflectData)
@@ -298,11 +298,11 @@ namespace SelneLix.ViewModels
         /// </summary>
         /// <param name="fileName">保存目标文件名</param>
         /// <param name="service">相机服务</param>
-        private void SaveBackSpecFile(string fileName, CameraService service)
+        private void SaveBlackSpecFile(string fileName, CameraService service)
         {
             var prefix = GetSavePathPrefix(fileName);
-            var whiteFilePath = Path.Combine(prefix.Item1, prefix.Item2 + "_" + $"{service.CameraInfo.InstrumentSN}" + ".briretoblack");
-            FileInfoHelper.CopyFile(FileInfoHelper.GetBlackCorrectFileName(service.CameraInfo.InstrumentSN), whiteFilePath);
+            var blackFilePath = Path.Combine(prefix.Item1, prefix.Item2 + "_" + $"{service.CameraInfo.InstrumentSN}" + ".briretoblack");
+            FileInfoHelper.CopyFile(FileInfoHelper.GetBlackCorrectFileName(service.CameraInfo.InstrumentSN), blackFilePath);
         }
 
         /// <summary>

@@ -175,11 +175,11 @@ namespace SelneLix.ViewModels
         private void SetRowStyles(TableLayoutPanel tablePanel)
         {
             tablePanel.RowStyles.Clear();
-            int cols = tablePanel.RowCount;
+            int rows = tablePanel.RowCount;
             // Each row gets an equal percent share. For example, 2 rows give 50 percent each.
-            double pct = 100.0 / cols;
+            double pct = 100.0 / rows;
 
-            for (int c = 0; c < cols; c++)
+            for (int r = 0; r < rows; r++)
             {
                 var style = new RowStyle(SizeType.Percent, (float)pct);
                 tablePanel.RowStyles.Add(style);
