@@ -778,7 +778,7 @@ namespace Cameras.Garlalin
             frames = new INS_FrameParams[cacheQuantity];
             ExitThread = false;
             // Holds 127 frames, one fewer than the 128-slot ring.
-            int iRet = DllModule.INS_SetBufferCount( cameraHandle, 128 - 1 );//设置取图缓存数量为 127，可以根据内存大小来调整
+            int iRet = DllModule.INS_SetBufferCount( cameraHandle, cacheQuantity - 1 );//设置取图缓存数量为 127，可以根据内存大小来调整
             if ( 1 != iRet )
             {
                 throw new Exception( ResultErrorMessage.Invoke( EnumResultErrorCode.CameraStart ) );
