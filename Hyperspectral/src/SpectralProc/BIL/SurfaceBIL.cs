@@ -55,21 +55,7 @@ namespace Hyperspectral.SpectralProc.BIL
             var startClustersValues = new System.Collections.Generic.List<float[]>();
             // Reference spectra are read before the loop from the starting points, and read again
             // from the moved points after each centre update.
-            spe.For(startClusters, (clusterX, clusterY, values) =>
-            {
-                if (supportBands == null)
-                {
-                    startClustersValues.Add(values);
-                }
-                else
-                {
-                    // With supportBands given, each reference keeps only those bands, so
-                    // calcDistance compares vectors of the same reduced length as the pixel
-                    // spectra.
-                    var supportValues = supportBands.Select(band => values[band]).ToArray();
-                    startClustersValues.Add(supportValues);
-                }
-            });
+            ReadClusterSpectra(spe, startClusters, supportBands, startClustersValues);
             var isCancel = false;
             for (var iterition = 0; iterition < iterations; iterition++)
             {
@@ -143,9 +129,7 @@ namespace Hyperspectral.SpectralProc.BIL
                         startClusters[cluster] = new Point((int)newX, (int)newY);
                     }
                 }
-                startClustersValues.Clear();
-                spe.For(startClusters, (clusterX, clusterY, values) =>
-                    startClustersValues.Add(supportBands == null ? values : supportBands.Select(band => values[band]).ToArray()));
+                ReadClusterSpectra(spe, startClusters, supportBands, startClustersValues);
                 progress?.Invoke(iterition, iterations, 1f, false);
             }
             progress?.Invoke(iterations, iterations, 1, true);
@@ -192,18 +176,7 @@ namespace Hyperspectral.SpectralProc.BIL
                 throw new InvalidArgumentsException();
             var result = new byte[width * height];
             var startClustersValues = new System.Collections.Generic.List<float[]>();
-            spe.For(startClusters, (clusterX, clusterY, values) =>
-            {
-                if (supportBands == null)
-                {
-                    startClustersValues.Add(values);
-                }
-                else
-                {
-                    var supportValues = supportBands.Select(band => values[band]).ToArray();
-                    startClustersValues.Add(supportValues);
-                }
-            });
+            ReadClusterSpectra(spe, startClusters, supportBands, startClustersValues);
             var isCancel = false;
             for (var iterition = 0; iterition < iterations; iterition++)
             {
@@ -295,13 +268,23 @@ namespace Hyperspectral.SpectralProc.BIL
                         startClusters[cluster] = new Point((int)newX, (int)newY);
                     }
                 }
-                startClustersValues.Clear();
-                spe.For(startClusters, (clusterX, clusterY, values) =>
-                    startClustersValues.Add(supportBands == null ? values : supportBands.Select(band => values[band]).ToArray()));
+                ReadClusterSpectra(spe, startClusters, supportBands, startClustersValues);
                 progress?.Invoke(iterition, iterations, 1f, false);
             }
             progress?.Invoke(iterations, iterations, 1, true);
             return result;
+        }
+
+        /// <summary>
+        /// Replaces the reference spectra with those at the cluster centres. With supportBands
+        /// given, each reference keeps only those bands, so calcDistance compares vectors of the
+        /// same reduced length as the pixel spectra.
+        /// </summary>
+        private static void ReadClusterSpectra(SPE spe, Point[] startClusters, int[] supportBands, System.Collections.Generic.List<float[]> startClustersValues)
+        {
+            startClustersValues.Clear();
+            spe.For(startClusters, (clusterX, clusterY, values) =>
+                startClustersValues.Add(supportBands == null ? values : supportBands.Select(band => values[band]).ToArray()));
         }
 
         /// <summary>
