@@ -512,16 +512,9 @@ namespace Hyperspectral.SpectralProc.BIL
                     return speRot0;
                 case 180:
                     var speRot180 = new SPE(Guid.NewGuid().ToString(), spe.Hdr.Clone());
-                    var lowi = 0;
-                    var highi = spe.Lines - 1;
-                    // 180 degrees: line i swaps with line Lines-1-i, and inside each band sample
-                    // order is reversed in place in both buffers. The loop stops before the middle
-                    // line.
-                    while (lowi < highi)
+                    // Reverses the sample order inside each band of one line, in place.
+                    void ReverseSamples(byte[] lineData)
                     {
-                        var lowlineData = spe[lowi];
-                        var highlineData = spe[highi];
-
                         for (var b = 0; b < spe.Bands; b++)
                         {
                             var lows = 0;
@@ -532,15 +525,24 @@ namespace Hyperspectral.SpectralProc.BIL
                                 var highSampleOffset = (highs + b * spe.Samples) * spe.SizeOfBand;
                                 for (var k = 0; k < spe.SizeOfBand; k++)
                                 {
-                                    (lowlineData[highSampleOffset + k], lowlineData[lowSampleOffset + k]) =
-                                        (lowlineData[lowSampleOffset + k], lowlineData[highSampleOffset + k]);
-                                    (highlineData[highSampleOffset + k], highlineData[lowSampleOffset + k]) =
-                                        (highlineData[lowSampleOffset + k], highlineData[highSampleOffset + k]);
+                                    (lineData[highSampleOffset + k], lineData[lowSampleOffset + k]) =
+                                        (lineData[lowSampleOffset + k], lineData[highSampleOffset + k]);
                                 }
                                 lows++;
                                 highs--;
                             }
                         }
+                    }
+                    var lowi = 0;
+                    var highi = spe.Lines - 1;
+                    // 180 degrees: line i swaps with line Lines-1-i, and inside each band sample
+                    // order is reversed in both buffers. The loop stops before the middle line.
+                    while (lowi < highi)
+                    {
+                        var lowlineData = spe[lowi];
+                        var highlineData = spe[highi];
+                        ReverseSamples(lowlineData);
+                        ReverseSamples(highlineData);
                         speRot180[highi] = lowlineData;
                         speRot180[lowi] = highlineData;
                         lowi++;
@@ -553,19 +555,7 @@ namespace Hyperspectral.SpectralProc.BIL
                     {
                         var lineIndex = speRot180.Lines / 2;
                         var midlineData = spe[lineIndex];
-                        for (var b = 0; b < spe.Bands; b++)
-                        {
-                            for (int lows = 0, highs = spe.Samples - 1; lows < highs; lows++, highs--)
-                            {
-                                var lowSampleOffset = (lows + b * spe.Samples) * spe.SizeOfBand;
-                                var highSampleOffset = (highs + b * spe.Samples) * spe.SizeOfBand;
-                                for (var k = 0; k < spe.SizeOfBand; k++)
-                                {
-                                    (midlineData[highSampleOffset + k], midlineData[lowSampleOffset + k]) =
-                                        (midlineData[lowSampleOffset + k], midlineData[highSampleOffset + k]);
-                                }
-                            }
-                        }
+                        ReverseSamples(midlineData);
                         speRot180[lineIndex] = midlineData;
                     }
 
