@@ -715,14 +715,7 @@ namespace Cameras.Hikrobot
             // read back and written again ahead of it so the leading region is not overwritten
             // with anything else.
             byte[] info = new byte[Marshal.SizeOf(default(Structs.StructCameraInfo))];
-            unsafe
-            {
-                fixed (byte* infoPtr = info)
-                {
-                    res = myCamera.MV_CC_ReadMemory_NET((IntPtr)infoPtr, 4 * 1024 * 1024, info.Length);
-                }
-            }
-            if (res != HikrobotExtern.MV_OK) return false;
+            if (ReadCameraInfoBytes(info) != HikrobotExtern.MV_OK) return false;
             byte[] data = Tools.StructHelper.ToBytes(waveLength);
 
             byte[] writeData = new byte[info.Length + data.Length];
@@ -750,15 +743,19 @@ namespace Cameras.Hikrobot
             // write side produces. A failed read returns a default-initialised struct instead of
             // throwing.
             byte[] buffer = new byte[Marshal.SizeOf(default(Structs.StructCameraInfo))];
+            if (ReadCameraInfoBytes(buffer) == HikrobotExtern.MV_OK) return Tools.StructHelper.ToStruct<Structs.StructCameraInfo>(buffer);
+            else return new Structs.StructCameraInfo();
+        }
 
-            unsafe
+        /// <summary>
+        /// Reads the camera-info block at the 4 MiB offset of device memory into buffer and
+        /// returns the SDK result.
+        /// </summary>
+        private unsafe int ReadCameraInfoBytes(byte[] buffer)
+        {
+            fixed (byte* ptr = buffer)
             {
-                fixed (byte* ptr = buffer)
-                {
-                    int res = myCamera.MV_CC_ReadMemory_NET((IntPtr)ptr, 4 * 1024 * 1024, buffer.Length);
-                    if (res == HikrobotExtern.MV_OK) return Tools.StructHelper.ToStruct<Structs.StructCameraInfo>(buffer);
-                    else return new Structs.StructCameraInfo();
-                }
+                return myCamera.MV_CC_ReadMemory_NET((IntPtr)ptr, 4 * 1024 * 1024, buffer.Length);
             }
         }
 
