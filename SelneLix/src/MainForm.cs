@@ -449,6 +449,11 @@ namespace SelneLix
                     // CompletedWaitSeconds is in seconds; 5 becomes a 5000 ms pause between
                     // rounds. The first round passes isWait false and starts at once.
                     await Task.Delay(mainViewModel.ContinuousConfig.CompletedWaitSeconds * 1000);
+                    // A stop during the pause ended the series and re-enabled the controls.
+                    if (!mainViewModel.IsContinuousCollect)
+                    {
+                        return;
+                    }
                 }
 
                 FormShowHelper.ShowLoadingForm(this, Globalization.MultiLanguage.ToMultiLanguage("开始采集"), Globalization.MultiLanguage.ToMultiLanguage("采集数据中..."));

@@ -175,17 +175,18 @@ namespace Tests.SelneLix
         {
             ConnectCamera();
             int round = 0;
-            // First an empty folder (refused), then a count of 2, then a time limit of 1 s.
+            string paused = Directory.CreateDirectory(Path.Combine(dir, "paused")).FullName;
+            // First an empty folder (refused), then a count of 2, then a time limit of 1 s, then no limit with a 2 s pause.
             dialogs[typeof(ContinuousForm)] = f =>
             {
                 round++;
-                Field<ButtonEdit>(f, "btnSaveDirectory").Text = round == 1 ? "" : dir;
+                Field<ButtonEdit>(f, "btnSaveDirectory").Text = round == 1 ? "" : round == 4 ? paused : dir;
                 Field<CheckEdit>(f, "chkUnlimitedNumber").Checked = round != 2;
                 Field<TextEdit>(f, "txtCollectNumber").Text = "2";
-                Field<CheckEdit>(f, "chkUnlimitedTime").Checked = round == 2;
+                Field<CheckEdit>(f, "chkUnlimitedTime").Checked = round == 2 || round == 4;
                 Field<TextEdit>(f, "txtContinuousTime").Text = "1";
                 Field<ComboBoxEdit>(f, "cboTimeUnit").SelectedIndex = (int)E_TimeUnit.Second;
-                Field<TextEdit>(f, "txtWaitSeconds").Text = "0";
+                Field<TextEdit>(f, "txtWaitSeconds").Text = round == 4 ? "2" : "0";
                 Click(f, "btnOK_Click");
                 if (round == 1) Click(f, "btnCancel_Click");
             };
@@ -208,6 +209,15 @@ namespace Tests.SelneLix
             Assert.False(viewModel.IsContinuousCollect);
             Assert.True(DateTime.Now >= viewModel.ContinuousConfig.ExpirationTime);
             Assert.Equal(string.Format("采集已完成，共采集{0}次".ToMultiLanguage(), viewModel.ContinuousConfig.CompletedCount), messages.Last());
+
+            // A stop in the pause after the first round ends the series: no round starts after it.
+            Click(form, "btnContinuousCollect_ItemClick");
+            WaitUntil(() => viewModel.ContinuousConfig.SaveDirectory == paused && viewModel.ContinuousConfig.CompletedCount == 1);
+            Click(form, "btnStop_ItemClick");
+            Pump(() => false, 3500);
+            Assert.True(File.Exists(Path.Combine(paused, "brireto_BTH00001_0.hdr")));
+            Assert.False(File.Exists(Path.Combine(paused, "brireto_BTH00001_1.spe")));
+            Assert.True(Field<BarItem>(form, "btnCollect").Enabled);
 
             // One more capture would need more than the free space of the disk.
             var samples = service.CameraParamsSetting.Samples;
