@@ -1141,14 +1141,23 @@ namespace SelneLix
             // exposure runs synchronously and offers no stop.
             btnStop.Enabled = false;
 
-            FormShowHelper.ShowLoadingForm(this, Globalization.MultiLanguage.ToMultiLanguage("正在计算曝光时间"), Globalization.MultiLanguage.ToMultiLanguage("采集数据中..."), 60);
+            try
+            {
+                FormShowHelper.ShowLoadingForm(this, Globalization.MultiLanguage.ToMultiLanguage("正在计算曝光时间"), Globalization.MultiLanguage.ToMultiLanguage("采集数据中..."), 60);
 
-            CamerasHelper.AutoExposure();
+                CamerasHelper.AutoExposure();
 
-            cameraParamsCtrl1.SelectCamera(CamerasHelper.CameraServiceSelected);
+                cameraParamsCtrl1.SelectCamera(CamerasHelper.CameraServiceSelected);
 
-            EnableChangeControl(true);
-            FormShowHelper.ShowMessage("计算完成");
+                EnableChangeControl(true);
+                FormShowHelper.ShowMessage("计算完成");
+            }
+            catch (Exception ex)
+            {
+                EnableChangeControl(true);
+
+                FormShowHelper.ShowErrorMessage(ex);
+            }
         }
 
         private void btn_ThemeSetting_ItemClick(object sender, ItemClickEventArgs e)
