@@ -147,13 +147,14 @@ namespace SelneLix
                     if (form == null)
                     {
                         SplashScreenManager.ShowForm(typeof(WaitingForm), false, true);
-                        SplashScreenManager.ShowDefaultWaitForm(caption.ToMultiLanguage(), description.ToMultiLanguage() ?? "加载中...".ToMultiLanguage());
                     }
                     else
                     {
                         SplashScreenManager.ShowForm(form, typeof(WaitingForm), false, true, true, locked ? ParentFormState.Locked : ParentFormState.UsualMode);
-                        SplashScreenManager.ShowDefaultWaitForm(form, false, true, caption.ToMultiLanguage(), description.ToMultiLanguage() ?? "加载中...".ToMultiLanguage());
                     }
+                    // The texts go to the wait form just shown; a second wait form would be refused.
+                    SplashScreenManager.Default.SetWaitFormCaption(caption.ToMultiLanguage());
+                    SplashScreenManager.Default.SetWaitFormDescription(description.ToMultiLanguage() ?? "加载中...".ToMultiLanguage());
                     timer.Interval = second * 1000;
                     timer.Start();
                 }

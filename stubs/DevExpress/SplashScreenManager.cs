@@ -11,9 +11,10 @@ namespace DevExpress.XtraSplashScreen
 
     /// <summary>
     /// Shows one wait (splash) form at a time on a thread of its own, so it keeps painting while the
-    /// caller's UI thread is busy. Every member may be called from any thread. A form type given to
-    /// ShowForm must be a Form with a public parameterless constructor; if it has public
-    /// SetCaption(string) / SetDescription(string) methods, the wait-form texts are passed to them.
+    /// caller's UI thread is busy; a second form asked for while one is shown is refused. Every
+    /// member may be called from any thread. A form type given to ShowForm must be a Form with a
+    /// public parameterless constructor; if it has public SetCaption(string) /
+    /// SetDescription(string) methods, the wait-form texts are passed to them.
     /// </summary>
     public class SplashScreenManager
     {
@@ -76,16 +77,6 @@ namespace DevExpress.XtraSplashScreen
             Show(() => (Form)Activator.CreateInstance(type), BoundsOf(parentForm));
         }
 
-        public static void ShowDefaultWaitForm(string caption, string description)
-        {
-            ShowDefault(null, caption, description);
-        }
-
-        public static void ShowDefaultWaitForm(Form parentForm, bool useFadeIn, bool useFadeOut, string caption, string description)
-        {
-            ShowDefault(BoundsOf(parentForm), caption, description);
-        }
-
         /// <summary>Closes the shown form; does nothing when none is shown.</summary>
         public static void CloseForm()
         {
@@ -113,26 +104,13 @@ namespace DevExpress.XtraSplashScreen
             return parentForm == null ? (Rectangle?)null : parentForm.Bounds;
         }
 
-        /// <summary>With a form already shown, only its texts change; otherwise the default wait form opens.</summary>
-        private static void ShowDefault(Rectangle? parentBounds, string caption, string description)
-        {
-            SplashScreenManager shown = Default;
-            if (shown == null)
-            {
-                Show(() => new DefaultWaitForm(), parentBounds);
-                shown = Default;
-            }
-            shown?.SetWaitFormCaption(caption);
-            shown?.SetWaitFormDescription(description);
-        }
-
         private static void Show(Func<Form> create, Rectangle? parentBounds)
         {
             lock (sync)
             {
                 if (current != null)
                 {
-                    return;
+                    throw new InvalidOperationException("A splash form is already shown.");
                 }
                 current = new SplashScreenManager(create, parentBounds);
             }
@@ -178,26 +156,5 @@ namespace DevExpress.XtraSplashScreen
             {
             }
         }
-    }
-
-    /// <summary>The wait form shown by ShowDefaultWaitForm: a caption, a description and a running bar.</summary>
-    internal class DefaultWaitForm : Form
-    {
-        private readonly Label caption = new Label { AutoSize = false, Bounds = new Rectangle(16, 12, 268, 22), Font = new Font(SystemFonts.DefaultFont, FontStyle.Bold) };
-        private readonly Label description = new Label { AutoSize = false, Bounds = new Rectangle(16, 36, 268, 20) };
-        private readonly ProgressBar bar = new ProgressBar { Style = ProgressBarStyle.Marquee, Bounds = new Rectangle(16, 62, 268, 14) };
-
-        public DefaultWaitForm()
-        {
-            FormBorderStyle = FormBorderStyle.FixedSingle;
-            ControlBox = false;
-            Text = string.Empty;
-            ClientSize = new Size(300, 90);
-            Controls.AddRange(new Control[] { caption, description, bar });
-        }
-
-        public void SetCaption(string text) => caption.Text = text;
-
-        public void SetDescription(string text) => description.Text = text;
     }
 }

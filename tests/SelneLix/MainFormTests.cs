@@ -1,6 +1,7 @@
 using BrireToCamModel.Settings;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Docking;
+using DevExpress.XtraEditors;
 using DevExpress.XtraSplashScreen;
 using Globalization;
 using MileVo;
@@ -48,6 +49,12 @@ namespace Tests.SelneLix
             // Bars (menu, toolbar, status bar) and the docked panels are on the window.
             Assert.Contains(form.Controls.OfType<BarDockControl>(), c => c.Height > 0);
             Assert.True(form.Controls.OfType<DockPanel>().Count() >= 3);
+
+            // A wait form over the window shows the texts it is given.
+            FormShowHelper.ShowLoadingForm(form, "开始采集", "采集数据中...");
+            Assert.Equal("开始采集".ToMultiLanguage(), Field<LabelControl>(Application.OpenForms.OfType<WaitingForm>().Single(), "lblCaption").Text);
+            FormShowHelper.CloseLoadingForm();
+            Assert.Null(SplashScreenManager.Default);
 
             // Closing asks for confirmation; OK lets it save the layout and close.
             var answer = new System.Windows.Forms.Timer { Interval = 200 };
