@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Hyperspectral.Index;
 using Hyperspectral.SpectralFile;
+using Hyperspectral.SpectralProc;
 using Xunit;
 
 namespace Tests.Hyperspectral
@@ -70,6 +71,7 @@ namespace Tests.Hyperspectral
             using (var spe = new SPE(Cube.Write(Cube.Dir() + "c", hdr)))
             using (var bip = spe.Transform(EnumInterleave.bip))
             using (var bil = bip.Transform(EnumInterleave.bil))
+            using (var rot = SpectraFactory.SpectraOfSPE(EnumInterleave.bil).Rotaion(spe, -90))
             {
                 Assert.Equal(EnumInterleave.bip, bip.Hdr.Interleave);
                 Assert.Equal(Cube.V(2, 1, 4), System.BitConverter.ToSingle(bip.GetLineData(2), (1 * 5 + 4) * 4));
@@ -78,6 +80,10 @@ namespace Tests.Hyperspectral
                     Assert.Equal(spe.GetLineData(l), bil.GetLineData(l));
                     for (int s = 0; s < 2; s++) Assert.Equal(spe[l, s], bip[l, s]);
                 }
+                // Rotated 270 degrees (-90): the 3 lines of 2 samples become 2 lines of 3; sample s of line l was sample l of line 2 - s.
+                Assert.Equal((2, 3), (rot.Lines, rot.Samples));
+                for (int l = 0; l < 2; l++)
+                    for (int s = 0; s < 3; s++) Assert.Equal(spe[2 - s, l], rot[l, s]);
             }
         }
 

@@ -560,13 +560,26 @@ namespace Hyperspectral.SpectralProc.BIL
                     }
 
                     return speRot180;
-                // The 270 case performs the same plain line copy as case 0. An angle of 90 throws
-                // NotSupportedException.
+                // 270 degrees clockwise in the image (lines across, samples down): lines and
+                // samples swap, and sample j of line i comes from sample i of line Lines-1-j. An
+                // angle of 90 throws NotSupportedException.
                 case 270:
-                    var speRot270 = new SPE(Guid.NewGuid().ToString(), spe.Hdr.Clone());
-                    for (var i = 0; i < spe.Lines; i++)
+                    var hdrRot270 = spe.Hdr.Clone();
+                    hdrRot270.Lines = spe.Samples;
+                    hdrRot270.Samples = spe.Lines;
+                    var speRot270 = new SPE(Guid.NewGuid().ToString(), hdrRot270);
+                    for (var i = 0; i < speRot270.Lines; i++)
                     {
-                        speRot270[i] = spe[i];
+                        var lineData = new byte[speRot270.SizeOfLine];
+                        for (var j = 0; j < speRot270.Samples; j++)
+                        {
+                            var pointData = spe.GetPointData(spe.Lines - 1 - j, i);
+                            for (var b = 0; b < spe.Bands; b++)
+                            {
+                                Array.Copy(pointData, b * spe.SizeOfBand, lineData, (j + b * speRot270.Samples) * spe.SizeOfBand, spe.SizeOfBand);
+                            }
+                        }
+                        speRot270[i] = lineData;
                     }
                     return speRot270;
                 default:
