@@ -49,7 +49,9 @@ namespace Tests.Hyperspectral
                 Assert.Equal(new[] { 0.9f }, white.GetPointData(0, 2, new[] { 1 }));
                 Assert.True(white.VerifCorrectionData());
                 path = dir + "Line" + CorrectionData.FILE_EXTENSION_WHITE;
+                white.Save(dir + "copy" + CorrectionData.FILE_EXTENSION_WHITE); // an opened file saved again keeps its data
             }
+            using (var copy = new CorrectionData(dir + "copy" + CorrectionData.FILE_EXTENSION_WHITE)) Assert.Equal(Enumerable.Repeat(0.9f, S * B), copy.GetLineData(0));
             var bytes = File.ReadAllBytes(path);
             bytes[bytes.Length - S * B * 4] ^= 0x40; // a changed value fails the verification
             File.WriteAllBytes(path, bytes);

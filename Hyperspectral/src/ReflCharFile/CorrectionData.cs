@@ -412,7 +412,7 @@ namespace Hyperspectral.ReflCharFile
                 {
                     for (int i = 0; i < Lines; i++)
                     {
-                        var offset = (long)i * SizeOfLine;
+                        var offset = (_readOnly ? Offset : 0) + (long)i * SizeOfLine;
                         byte[] buffer = new byte[SizeOfLine];
 
                         accessor.ReadArray(offset, buffer, 0, buffer.Length);
