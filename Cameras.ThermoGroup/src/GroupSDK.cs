@@ -1380,11 +1380,10 @@ public class GroupSDK
 
 
     /// <summary>
-    /// data is an LPArray with no size attribute. width, height and pixFormat describe the frame
-    /// the native side delivered.
+    /// data points to the frame the native side delivered; width, height and pixFormat describe it.
     /// </summary>
     [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-    public delegate void DelegateVisNewFrame(uint hDevice, [MarshalAs(UnmanagedType.LPArray)] byte[] data, int width, int height, int pixFormat, IntPtr pUserData);
+    public delegate void DelegateVisNewFrame(uint hDevice, IntPtr data, int width, int height, int pixFormat, IntPtr pUserData);
 
     /// <summary>
     /// status is delivered as a signed int.
